@@ -1,0 +1,106 @@
+using PriveLio.Quest;
+using System;
+
+/// <summary>
+/// PK 변호 Package Num
+/// LI 변호 Level Index
+/// </summary>
+
+public class ClearElephant60Stars : Quest
+{
+    const int packageNum = 4; //PK_ElephantPackage
+
+    
+    public override int GroupIndex
+    {
+        get
+        {
+            return 2;
+        }
+    }
+
+    public override int Index
+    {
+        get
+        {
+            return 4;
+        }
+    }
+
+    public override string Title
+    {
+        get
+        {
+            return "Perfect Elephant";
+        }
+    }
+
+    public override string Description
+    {
+        get
+        {
+            return "Clear 'Elephant' with 60 stars";
+        }
+    }
+
+    public override string RewardItemName
+    {
+        get
+        {
+            return "gamecoin";
+        }
+    }
+
+    public override int RewardCount
+    {
+        get
+        {
+            return 7;
+        }
+    }
+
+    public override string ID
+    {
+        get
+        {
+            return "ClearElephant60Stars";
+        }
+    }
+
+    protected override bool IsAchieved
+    {
+        get
+        {
+            return DataContainer<Data.Root>.Data.userdata.record.ClearElephant60Stars;
+        }
+    }
+
+    public override void BeginTracking()
+    {
+        LevelClearPopupHandler.OnClearedExpertLevel += OnClearedLevel;
+    }
+
+    public override void EndTracking()
+    {
+        LevelClearPopupHandler.OnClearedExpertLevel -= OnClearedLevel;
+    }
+
+    private void OnAchieved()
+    {
+        State = STATE.ACHIEVED;
+    }
+
+    private void OnClearedLevel(int _packageNum, int _levelIndex)
+    {
+        if (DataContainer<Data.Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Data.Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
+        {
+            State = STATE.ACHIEVED;
+
+            State = STATE.REWARDED;
+
+            DataContainer<Data.Root>.Data.userdata.record.ClearElephant60Stars = true;
+
+            DataContainer<Data.Root>.Data.userdata.SaveContext();
+        }
+    }
+}

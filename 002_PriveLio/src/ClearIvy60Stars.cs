@@ -1,0 +1,70 @@
+using UnityEngine;
+using PriveLio.Quest;
+
+public class ClearIvy60Stars : Quest
+{
+	private const int packageNum = 8;
+
+	public ClearIvy60Stars()
+	{
+	}
+
+	public override int GroupIndex{
+		get{ return 1;}
+	}
+
+	public override int Index{
+		get{ return 8;}
+	}
+
+	public override string Title{
+		get{ return "Perfect Ivy";}
+	}
+
+	public override string Description{
+		get{ return "Clear 'Ivy' with 60 stars";}
+	}
+
+	public override string RewardItemName{
+		get{ return "gamecoin" ;}
+	}
+	
+	public override int RewardCount{
+		get{ return 7;}
+	}
+
+	public override string ID {
+		get {
+			return "ClearIvy60Stars";
+		}
+	}
+	protected override bool IsAchieved {
+		get {
+			return Data.userdata.record.ClearIvy60Stars;
+		}
+	}
+
+	public override void BeginTracking (){
+		LevelClearPopupHandler.OnClearedLevel += OnClearedLevel;
+	}
+
+	public override void EndTracking (){
+		LevelClearPopupHandler.OnClearedLevel -= OnClearedLevel;
+	}
+
+	private void OnAchieved() {
+		State = STATE.ACHIEVED;
+	}
+
+	private void OnClearedLevel(int _packageNum, int _levelIndex)
+	{
+		if (Data.packages[packageNum].TotalStarCount <= Data.packages[packageNum].EarnedStarCount)
+		{
+			State = STATE.ACHIEVED;
+			
+			State = STATE.REWARDED;
+			Data.userdata.record.ClearIvy60Stars = true;
+			Data.userdata.SaveContext();
+		}
+	}
+}

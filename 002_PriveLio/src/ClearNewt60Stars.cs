@@ -1,0 +1,70 @@
+using UnityEngine;
+using PriveLio.Quest;
+
+public class ClearNewt60Stars : Quest
+{
+	private const int packageNum = 13;
+	
+	public ClearNewt60Stars()
+	{
+	}
+	
+	public override int GroupIndex{
+		get{ return 2;}
+	}
+	
+	public override int Index{
+		get{ return packageNum;}
+	}
+	
+	public override string Title{
+		get{ return "Perfect Newt";}
+	}
+	
+	public override string Description{
+		get{ return "Clear 'Newt' with 60 stars";}
+	}
+	
+	public override string RewardItemName{
+		get{ return "gamecoin" ;}
+	}
+	
+	public override int RewardCount{
+		get{ return 12;}
+	}
+	
+	public override string ID {
+		get {
+			return "ClearNewt60Stars";
+		}
+	}
+	protected override bool IsAchieved {
+		get {
+			return Data.userdata.record.ClearNewt60Stars;
+		}
+	}
+	
+	public override void BeginTracking (){
+		LevelClearPopupHandler.OnClearedExpertLevel += OnClearedLevel;
+	}
+	
+	public override void EndTracking (){
+		LevelClearPopupHandler.OnClearedExpertLevel -= OnClearedLevel;
+	}
+	
+	private void OnAchieved() {
+		State = STATE.ACHIEVED;
+	}
+	
+	private void OnClearedLevel(int _packageNum, int _levelIndex)
+	{
+		if (Data.ExpertPackages[packageNum].TotalStarCount <= Data.ExpertPackages[packageNum].EarnedStarCount)
+		{
+			State = STATE.ACHIEVED;
+			
+			State = STATE.REWARDED;
+			Data.userdata.record.ClearNewt60Stars = true;
+			Data.userdata.SaveContext();
+		}
+	}
+}

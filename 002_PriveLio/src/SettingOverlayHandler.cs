@@ -1,0 +1,18 @@
+using PriveLio;
+using UnityEngine;
+
+public class SettingOverlayHandler : MonoBehaviour, IUIOverlay
+{
+	public void DoDataExchange()
+	{
+	}
+
+	public void OnEnterUIOveray(object param)
+	{
+	}
+
+	public void OnLeaveUIOveray()
+	{
+	}
+
+}
