@@ -484,7 +484,7 @@ public class Board : MonoBehaviour {
 		}
 	}
 
-	public void ColliderOn(Point[] points)
+	public void ColliderOn(params Point[] points)
 	{
 		int height =  CommonData.Y;	// 높이(y)
 		int width =  CommonData.X;	// 넓이(x)

@@ -40,7 +40,7 @@ public class ClearHorse60Stars : Quest
 	}
 	protected override bool IsAchieved {
 		get {
-			return Data.userdata.record.ClearHorse60Stars;
+			return DataContainer<Data.Root>.Data.userdata.record.ClearHorse60Stars;
 		}
 	}
 	
@@ -58,13 +58,13 @@ public class ClearHorse60Stars : Quest
 	
 	private void OnClearedLevel(int _packageNum, int _levelIndex)
 	{
-		if (Data.ExpertPackages[packageNum].TotalStarCount <= Data.ExpertPackages[packageNum].EarnedStarCount)
+		if (DataContainer<Data.Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Data.Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
 		{
 			State = STATE.ACHIEVED;
 			
 			State = STATE.REWARDED;
-			Data.userdata.record.ClearHorse60Stars = true;
-			Data.userdata.SaveContext();
+			DataContainer<Data.Root>.Data.userdata.record.ClearHorse60Stars = true;
+			DataContainer<Data.Root>.Data.userdata.SaveContext();
 		}
 	}
 }

@@ -40,7 +40,7 @@ public class ClearLinden60Stars : Quest
 	}
 	protected override bool IsAchieved {
 		get {
-			return Data.userdata.record.ClearLinden60Stars;
+			return DataContainer<Data.Root>.Data.userdata.record.ClearLinden60Stars;
 		}
 	}
 	
@@ -58,13 +58,13 @@ public class ClearLinden60Stars : Quest
 	
 	private void OnClearedLevel(int _packageNum, int _levelIndex)
 	{
-		if (Data.packages[packageNum].TotalStarCount <= Data.packages[packageNum].EarnedStarCount)
+		if (DataContainer<Data.Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Data.Root>.Data.packages[packageNum].EarnedStarCount)
 		{
 			State = STATE.ACHIEVED;
 			
 			State = STATE.REWARDED;
-			Data.userdata.record.ClearLinden60Stars = true;
-			Data.userdata.SaveContext();
+			DataContainer<Data.Root>.Data.userdata.record.ClearLinden60Stars = true;
+			DataContainer<Data.Root>.Data.userdata.SaveContext();
 		}
 	}
 }

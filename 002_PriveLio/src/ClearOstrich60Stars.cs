@@ -45,7 +45,7 @@ public class ClearOstrich60Stars : Quest
     {
         // Runs for every expert clear whatever pack was cleared, since both arguments are unused.
         // With 60 total and 59 earned nothing happens; at 60 earned the branch runs.
-        if (DataContainer<Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Root>.Data.packages[packageNum].EarnedStarCount)
+        if (DataContainer<Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
         {
             State = STATE.ACHIEVED;
             State = STATE.REWARDED;

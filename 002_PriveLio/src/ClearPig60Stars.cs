@@ -42,7 +42,7 @@ public class ClearPig60Stars : Quest
 
     void OnClearedLevel(int _packageNum, int _levelIndex)
     {
-        if (DataContainer<Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Root>.Data.packages[packageNum].EarnedStarCount)
+        if (DataContainer<Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
         {
             // Both states are assigned in order within one call, so the quest finishes in
             // REWARDED.

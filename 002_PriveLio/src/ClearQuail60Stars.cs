@@ -43,7 +43,7 @@ public class ClearQuail60Stars : Quest
     {
         // The threshold is the package's own TotalStarCount, not a fixed number: if the package
         // held 45 stars, 45 earned would pass.
-        if (DataContainer<Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Root>.Data.packages[packageNum].EarnedStarCount)
+        if (DataContainer<Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
         {
             State = STATE.ACHIEVED;
             State = STATE.REWARDED;

@@ -44,7 +44,7 @@ public class ClearRaccoon60Stars : Quest
     {
         // Checked on every expert clear regardless of the package or level passed in, so clears in
         // other packages re-test package 17 too.
-        if (DataContainer<Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Root>.Data.packages[packageNum].EarnedStarCount)
+        if (DataContainer<Root>.Data.ExpertPackages[packageNum].TotalStarCount <= DataContainer<Root>.Data.ExpertPackages[packageNum].EarnedStarCount)
         {
             State = STATE.ACHIEVED;
             State = STATE.REWARDED;

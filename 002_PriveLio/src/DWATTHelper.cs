@@ -11,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using PriveLio;
-using PriveLio.Context;
 using PriveLio.Diagnostics;
 public class DWATTHelper : MonoBehaviour
 {

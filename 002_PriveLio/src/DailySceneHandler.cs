@@ -99,6 +99,7 @@ public class DailySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
     private void UpdateBottom(int currentMonthIdx)
     {
+        currentMonthIdx = Common.GetDailyIndexByDate(Common.GetDailyMonth(currentMonthIdx));
         var past = 0;
 
         for (int i = 0; i < DataContainer<Data.Root>.Data.dailyPackages[currentMonthIdx].levels.Length; i++)

@@ -4,7 +4,6 @@ using PriveLio.Diagnostics;
 using PriveLio;
 using Firebase.Messaging;
 using System.Collections.Generic;
-using PriveLio.Context;
 
 using System;
 using Facebook.Unity;
@@ -72,21 +71,21 @@ public class Director : SingletonMonoBehaviour<Director>
         isRich = UncleBill.IsRich;
         if (isRich == true)
         {
-            AdManager.Stop ();
+            Context.AdManager.Stop ();
             BannerAnchor.BannerActive = false;
         }
         else
         {
-            AdManager.Run (273);
+            Context.AdManager.Run (273);
             BannerAnchor.BannerActive = true;
         }
         if (BMPlatform.isFirstRun)
         {
-            AdManager.SkipInterstitial (150f);
+            Context.AdManager.SkipInterstitial (150f);
         }
         else
         {
-            AdManager.SkipInterstitial (30f);
+            Context.AdManager.SkipInterstitial (30f);
         }
         Scene.ChangeTo ("MainScene", null);
     }
@@ -126,7 +125,7 @@ public class Director : SingletonMonoBehaviour<Director>
 
         if (isRich == true)
         {
-            AdManager.Stop ();
+            Context.AdManager.Stop ();
             BannerAnchor.BannerActive = false;
         }
     }

@@ -151,7 +151,7 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
             }
 
             //레벨 클리어 액션
-            if (DataContainer<Root>.Data.currentGameMode == (int)CommonData.GAME_MODE.NORMAL)
+            if (DataContainer<Root>.Data.currentGameMode == (int)CommonData.GAME_MODE.CLASSIC)
             {
                 if(OnClearedLevel != null)
                 {

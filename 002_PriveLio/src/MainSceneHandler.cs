@@ -245,7 +245,7 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         Scene.QueuePopup("EXITPopup", null, (result) =>
         {
             var r = (EXITPopupHandler.EXIT_RESULT)result;
-            if (r == EXITPopupHandler.EXIT_RESULT.OK)
+            if (r == EXITPopupHandler.EXIT_RESULT.YES)
                 NativeInterface.ApplicationQuit();
         });
     }

@@ -300,7 +300,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			Scene.QueuePopup("DailyClearPopup", param, delegate(object result)
 			{
 				DailyClearPopupHandler.DAILY_CLEAR_RESULT daily_CLEAR_RESULT = (DailyClearPopupHandler.DAILY_CLEAR_RESULT)result;
-				if (daily_CLEAR_RESULT == DailyClearPopupHandler.DAILY_CLEAR_RESULT.DAY)
+				if (daily_CLEAR_RESULT == DailyClearPopupHandler.DAILY_CLEAR_RESULT.LIST)
 				{
 					this.Destroy();
 					Scene.ChangeTo("DailyScene", null);
@@ -344,9 +344,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					Scene.QueuePopup("PackageClearPopup", param, delegate(object res)
 					{
 						PackageClearPopupHandler.PACKAGE_CLEAR_RESULT package_CLEAR_RESULT = (PackageClearPopupHandler.PACKAGE_CLEAR_RESULT)res;
-						if (package_CLEAR_RESULT == PackageClearPopupHandler.PACKAGE_CLEAR_RESULT.PACKAGE)
+						if (package_CLEAR_RESULT == PackageClearPopupHandler.PACKAGE_CLEAR_RESULT.OK)
 						{
-							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.HOME || level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
+							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST || level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
 							{
 								this.Destroy();
 								Scene.ChangeTo("PackageScene", null);
@@ -370,10 +370,10 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					Scene.QueuePopup("DailyRewardPopup", null, delegate(object res)
 					{
 						DailyRewardPopupHandler.DAILY_RESULT daily_RESULT = (DailyRewardPopupHandler.DAILY_RESULT)res;
-						if (daily_RESULT == DailyRewardPopupHandler.DAILY_RESULT.CONFIRM)
+						if (daily_RESULT == DailyRewardPopupHandler.DAILY_RESULT.OK)
 						{
 							Wallet.itemChangedCallback += this.OnChangedItem;
-							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.HOME)
+							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
 							{
 								this.Destroy();
 								Scene.ChangeTo("LevelScene", null);
@@ -412,7 +412,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				else
 				{
 					Wallet.itemChangedCallback += this.OnChangedItem;
-					if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.HOME)
+					if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
 					{
 						this.Destroy();
 						Scene.ChangeTo("LevelScene", null);
@@ -456,7 +456,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		Scene.QueuePopup("FailPopup", null, delegate(object result)
 		{
 			FailPopupHandler.FAIL_RESULT fail_RESULT = (FailPopupHandler.FAIL_RESULT)result;
-			if (fail_RESULT == FailPopupHandler.FAIL_RESULT.HOME)
+			if (fail_RESULT == FailPopupHandler.FAIL_RESULT.LIST)
 			{
 				DWATTHelper.endStageEvent(false, -1);
 				if(DataContainer<Data.Root>.Data.currentGameMode == 99){
