@@ -1,0 +1,15 @@
+/*
+ * The start: builds the game as Unity would load it, then reads commands from standard input, one a line
+ * (see GameHost), e.g.  printf 'show\ntap OnClickPlay\nwait 2\nshow\nquit\n' | dotnet run --project example
+ */
+using System;
+
+public static class Program
+{
+    public static void Main()
+    {
+        GameHost.Build();
+        for (string line; !GameHost.HasQuit && (line = Console.ReadLine()) != null;) GameHost.Run(line);
+        if (!GameHost.HasQuit) GameHost.Run("quit");
+    }
+}
