@@ -26,8 +26,8 @@ public static class GameBuilder
     static readonly Type[] RootTypes = { typeof(tk2dUIManager), typeof(Director), typeof(Common), typeof(AdManager), typeof(DWATTHelper),
         typeof(GUISceneFader), typeof(QuestBannerHandler), typeof(AppsFlyerTrackerCallbacks) };
 
-    // Coin packs of the store popup, one StoreItem each (their ids were inspector values).
-    public static readonly string[] StoreIds = PriveLio.Store.UncleBill.CoinPackIds;
+    // Coin packs of the store popup, one StoreItem each (their ids were inspector values; UncleBill's catalogue).
+    public static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
 
     // Designer values: array lengths as the code indexes them, toggles wired to their handler method, design resolution.
     static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int> {

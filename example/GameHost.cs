@@ -16,6 +16,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
@@ -35,6 +36,12 @@ public static class GameHost
     /// <summary>Builds the scene and runs the boot: Director sends the game to MainScene.</summary>
     public static void Build()
     {
+        if (sceneStatics == null)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(Scene).TypeHandle);
+            sceneStatics = typeof(Scene).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => (f.GetValue(null), Empty(f.GetValue(null))));
+        }
         HasQuit = false;
         Errors.Clear();
         GameBuilder.Build();
@@ -46,9 +53,16 @@ public static class GameHost
     {
         if (!HasQuit) Engine.Quit();
         Engine.Reset();
-        typeof(Scene).TypeInitializer.Invoke(null, null);
+        foreach (var (f, (v, empty)) in sceneStatics)   // Scene's statics as the type started (its caches and stacks empty)
+        {
+            f.SetValue(null, v);
+            if (empty) v.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(v, null);
+        }
         Build();
     }
+
+    static Dictionary<FieldInfo, (object value, bool empty)> sceneStatics;
+    static bool Empty(object v) => v?.GetType().GetProperty("Count")?.GetValue(v) is int n && n == 0;
 
     /// <summary>Runs one command line; returns what it printed (the game's log included).</summary>
     public static string Run(string line)
@@ -101,6 +115,7 @@ public static class GameHost
             if (item != null)
             {
                 if (item.GetComponent<Collider>() is Collider c && !c.enabled) Console.WriteLine("tap: " + item.name + " is disabled");
+                else if (Curtained(item.transform)) Console.WriteLine("tap: " + item.name + " is behind a curtain");
                 else item.SimulateClick();
                 return;
             }
@@ -113,6 +128,14 @@ public static class GameHost
             return;
         }
         Console.WriteLine($"tap: no button or method {method} on {target.name}");
+    }
+
+    // A touch doesn't reach a screen whose curtain is up (a popup over it, a scene change, a lock).
+    static bool Curtained(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (t.GetComponent(typeof(IHandlerBase)) != null && t.Find("curtain") is Transform c) return c.gameObject.activeSelf;
+        return false;
     }
 
     // Press on the tile's screen position, drag 30 px over two frames, release: InputController and the raycast do the rest.
@@ -191,6 +214,9 @@ public static class GameHost
         }
         foreach (var (key, items) in groups)
             Console.WriteLine("  " + (items.Count == 1 && items[0].t == key ? items[0].token : key.name + ": " + string.Join(" ", items.Select(i => i.token))));
+        var buttons = screen.GetComponentsInChildren<tk2dUIItem>().Where(i => i.sendMessageTarget == screen)
+            .Select(i => i.SendMessageOnClickMethodName + (i.transform.parent == screen.transform ? "" : " " + i.transform.parent.name));
+        Console.WriteLine("  buttons: " + string.Join(", ", buttons));
     }
 
     static string Token(Transform t)

@@ -53,19 +53,19 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel
         // only. On reading, the absent fields keep whatever value the object already has.
         if (tmp0 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp0, dest);
         }
         var tmp1 = obj.x;
         if (tmp1 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp1, dest);
         }
         var tmp2 = obj.y;
         if (tmp2 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp2, dest);
         }
     }
@@ -122,13 +122,13 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel
         var tmp3 = obj.num;
         if (tmp3 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp3, dest);
         }
         var tmp4 = obj.moveCnt;
         if (tmp4 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp4, dest);
         }
         // Each map row is written as its own field-3 byte string, in array order. The receiving
@@ -164,7 +164,7 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel
         var tmp7 = obj.rewardCoin;
         if (tmp7 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp7, dest);
         }
         // A null key is omitted, but an empty string is written, so the two stay distinct after
@@ -325,13 +325,13 @@ public sealed class DataBuilder : global::ProtoBuf.Meta.TypeModel
         var tmp2 = obj.index;
         if (tmp2 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp2, dest);
         }
         var tmp3 = obj.starCount;
         if (tmp3 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
             ProtoWriter.WriteInt32(tmp3, dest);
         }
         // Each non-null level becomes its own length-delimited field-50 entry. Null entries are
