@@ -29,7 +29,8 @@ public static class GameBuilder
     // Coin packs of the store popup, one StoreItem each (their ids were inspector values; UncleBill's catalogue).
     public static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
 
-    // Designer values: array lengths as the code indexes them, toggles wired to their handler method, design resolution.
+    // Designer values: array lengths as the code indexes them, toggles wired to their handler method, abstract field types' stand-ins,
+    // the design resolution.
     static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int> {
         { "stars", 3 }, { "items", CommonData.DAILY_COUNT }, { "storeItems", StoreIds.Length },
         { "materials", Enum.GetValues(typeof(BLOCKCOLOR)).Cast<int>().Max() + 1 } };
@@ -43,9 +44,11 @@ public static class GameBuilder
     static readonly Dictionary<Type, Action<Component>> Designer = new Dictionary<Type, Action<Component>> {
         { typeof(BoardTile), c => Box(c.gameObject, new Vector3(CommonData.BLOCKBOUNDX, CommonData.BLOCKBOUNDY, 1)) },
         { typeof(DayItem), c => Box(c.gameObject, new Vector3(1.2f, 0.8f, 1)) },
-        { typeof(BlockEffector), c => { var p = ((BlockEffector)c).breakParticle; p.gameObject.AddComponent<MeshRenderer>(); var m = p.main; m.duration = 0.5f; m.startLifetimeMultiplier = 0.5f; } },
+        { typeof(BlockEffector), c => { ((BlockEffector)c).breakParticle.gameObject.AddComponent<MeshRenderer>(); } },
         { typeof(PuzzleCtrl), c => { var p = (PuzzleCtrl)c; Away(p.curtain); Away(p.curtain2); Add(c.gameObject, typeof(InputController)); } },
         { typeof(EditCtrl), c => Add(c.gameObject, typeof(InputController)) },
+        { typeof(EditSceneHandler), c => {   // the palette tile and the one the board paints with are one object
+            var e = (EditSceneHandler)c; UnityEngine.Object.DestroyImmediate(e.editCtrl.currentBlock.gameObject); e.editCtrl.currentBlock = e.currentBlock; } },
         { typeof(StorePopupHandler), c => {
             var items = ((StorePopupHandler)c).storeItems;
             for (int i = 0; i < items.Length; i++) { items[i].iap = StoreIds[i]; Button(Child(items[i].transform, "btn"), c.gameObject, "OnClickCoin"); } } },
@@ -72,6 +75,10 @@ public static class GameBuilder
         }
         foreach (var r in roots) r.SetActive(true);
     }
+
+    /// <summary>The scene, popup or overlay object of that name (active or not).</summary>
+    public static GameObject Screen(string name)
+        => new[] { "GameScene", "PopupWnd", "UIOverlay" }.Select(r => GameObject.Find(r)?.transform.Find(name)).FirstOrDefault(t => t != null)?.gameObject;
 
     // A root holding one screen per handler type; screens sit apart in world space so each camera sees only its own.
     static GameObject Screens(string rootName, Type[] types, int row)
@@ -113,7 +120,7 @@ public static class GameBuilder
             {
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                 var ft = f.FieldType;
-                if (ft.IsArray && IsObject(ft.GetElementType()) && ((Array)f.GetValue(c) ?? Array.Empty<object>()).Length == 0)
+                if (ft.IsArray && ft.GetArrayRank() == 1 && IsObject(ft.GetElementType()) && ((Array)f.GetValue(c) ?? Array.Empty<object>()).Length == 0)
                 {
                     var a = Array.CreateInstance(ft.GetElementType(), ArrayLengths.TryGetValue(f.Name, out var n) ? n : 0);
                     for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(c.transform, f.Name + i, ft.GetElementType()), i);

@@ -6,7 +6,7 @@
  *   swipe <x> <y> [up|right|down|left] drag board tile x,y 30 px that way (no direction: touch and release)
  *   key <KeyCode>                      press and release a key (Escape is the back key)
  *   set <object> <field> <value>       set a field as the inspector does
- *   open <scene>                       change scene (the editor scene, which no game path opens)
+ *   open <scene|popup>                 change scene, show a popup or overlay (the editor scene, lock popups and overlay no game path opens)
  *   wait <seconds> | show | quit
  * An object is named as in the hierarchy; name#n picks the n-th active one of that name (DayItem#5 is day 5).
  */
@@ -16,7 +16,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
@@ -36,33 +35,11 @@ public static class GameHost
     /// <summary>Builds the scene and runs the boot: Director sends the game to MainScene.</summary>
     public static void Build()
     {
-        if (sceneStatics == null)
-        {
-            RuntimeHelpers.RunClassConstructor(typeof(Scene).TypeHandle);
-            sceneStatics = typeof(Scene).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => (f.GetValue(null), Empty(f.GetValue(null))));
-        }
         HasQuit = false;
         Errors.Clear();
         GameBuilder.Build();
         Engine.Run(Scene.SceneChangeTime + 0.1f);
     }
-
-    /// <summary>Quits and starts again as a new run would: objects and Scene's state are gone, PlayerPrefs stay.</summary>
-    public static void Restart()
-    {
-        if (!HasQuit) Engine.Quit();
-        Engine.Reset();
-        foreach (var (f, (v, empty)) in sceneStatics)   // Scene's statics as the type started (its caches and stacks empty)
-        {
-            f.SetValue(null, v);
-            if (empty) v.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(v, null);
-        }
-        Build();
-    }
-
-    static Dictionary<FieldInfo, (object value, bool empty)> sceneStatics;
-    static bool Empty(object v) => v?.GetType().GetProperty("Count")?.GetValue(v) is int n && n == 0;
 
     /// <summary>Runs one command line; returns what it printed (the game's log included).</summary>
     public static string Run(string line)
@@ -97,7 +74,18 @@ public static class GameHost
                 Engine.Step(2);
                 break;
             case "set": Set(Find(a[1]), a[2], string.Join(" ", a.Skip(3))); Engine.Step(); break;
-            case "open": Scene.ChangeTo(a[1]); Engine.Step(); break;
+            case "open":
+                var screen = GameBuilder.Screen(a[1]);
+                if (screen == null) Console.WriteLine("open: no scene or popup " + a[1]);
+                else if (screen.GetComponent(typeof(IUIOverlay)) != null) Scene.ShowOverlay(a[1]);
+                else if (Scene.IsSceneRoot(screen))
+                {
+                    if (screen.GetComponent<EditSceneHandler>() != null) Directory.CreateDirectory("Assets/Data/text");   // the editor's level files
+                    Scene.ChangeTo(a[1]);
+                }
+                else Scene.QueuePopup(a[1]);
+                Engine.Step();
+                break;
             case "wait": Engine.Run(float.Parse(a[1], CultureInfo.InvariantCulture)); break;
             case "show": Show(); break;
             case "quit": Engine.Quit(); HasQuit = true; break;
@@ -120,13 +108,14 @@ public static class GameHost
                 return;
             }
         }
-        foreach (var c in target.GetComponents<MonoBehaviour>())
-        {
-            var m = c.GetType().GetMethods(All).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-            if (m == null) continue;
-            m.Invoke(c, m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray());
-            return;
-        }
+        if (objectName != null)   // not a button: a call the editor's inspector makes
+            foreach (var c in target.GetComponents<MonoBehaviour>())
+            {
+                var m = c.GetType().GetMethods(All).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                if (m == null) continue;
+                m.Invoke(c, m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray());
+                return;
+            }
         Console.WriteLine($"tap: no button or method {method} on {target.name}");
     }
 
@@ -170,7 +159,7 @@ public static class GameHost
     static object Parse(string s, Type t)
         => t == typeof(string) ? s : t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 
-    /// <summary>An active object by name (name#n: the n-th), looked up in the top popup, the current scene, then everywhere.</summary>
+    /// <summary>An active object by name (a pooled copy's "(Clone)" may be left out; name#n: the n-th), looked up in the top popup, the current scene, then everywhere.</summary>
     public static GameObject Find(string spec)
     {
         var parts = spec.Split('#');
@@ -179,7 +168,7 @@ public static class GameHost
             .Select(s => s.GetComponentsInChildren<Transform>()).Append(UnityEngine.Object.FindObjectsOfType<Transform>());
         foreach (var scope in scopes)
         {
-            var hits = scope.Where(t => t.name == parts[0]).ToList();
+            var hits = scope.Where(t => t.name == parts[0] || t.name == parts[0] + "(Clone)").ToList();
             if (hits.Count >= n) return hits[n - 1].gameObject;
         }
         return null;
@@ -190,11 +179,13 @@ public static class GameHost
     {
         GameObject scene = Scene.CurrentScene(), popup = Scene.CurrentPopup();
         Console.WriteLine("scene " + (scene != null ? scene.name : "-") + (popup != null ? "  popup " + popup.name : ""));
-        foreach (var screen in new[] { scene, popup }.Where(s => s != null)) Describe(screen);
-        var board = scene?.GetComponentInChildren<Board>();
-        if (board == null || board.tiles == null) return;
-        for (int y = 0; y < CommonData.Y; y++)
-            Console.WriteLine("  |" + string.Concat(Enumerable.Range(0, CommonData.X).Select(x => Cell(board[x, y]))) + "|");
+        if (scene == null) return;
+        Describe(scene);
+        var board = scene.GetComponentInChildren<Board>();
+        if (board != null && board.tiles != null)
+            for (int y = 0; y < CommonData.Y; y++)
+                Console.WriteLine("  |" + string.Concat(Enumerable.Range(0, CommonData.X).Select(x => Cell(board[x, y]))) + "|");
+        if (popup != null) Describe(popup);
     }
 
     // One line per top-level object (or pooled item): its visible texts "..." and sprites [name].
@@ -213,7 +204,7 @@ public static class GameHost
             g.items.Add((t, token));
         }
         foreach (var (key, items) in groups)
-            Console.WriteLine("  " + (items.Count == 1 && items[0].t == key ? items[0].token : key.name + ": " + string.Join(" ", items.Select(i => i.token))));
+            Console.WriteLine("  " + (items.Count == 1 && items[0].t == key ? items[0].token : key.name.Replace("(Clone)", "") + ": " + string.Join(" ", items.Select(i => i.token))));
         var buttons = screen.GetComponentsInChildren<tk2dUIItem>().Where(i => i.sendMessageTarget == screen)
             .Select(i => i.SendMessageOnClickMethodName + (i.transform.parent == screen.transform ? "" : " " + i.transform.parent.name));
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
