@@ -25,7 +25,7 @@ public static class GameHost
 
     /// <summary>Errors, exceptions and failed asserts logged since the game was built.</summary>
     public static readonly List<string> Errors = new List<string>();
-    public static bool HasQuit { get; private set; }
+    public static bool HasQuit => Engine.HasQuit;
 
     static GameHost()
     {
@@ -35,7 +35,6 @@ public static class GameHost
     /// <summary>Builds the scene and runs the boot: Director sends the game to MainScene.</summary>
     public static void Build()
     {
-        HasQuit = false;
         Errors.Clear();
         GameBuilder.Build();
         Engine.Run(Scene.SceneChangeTime + 0.1f);
@@ -88,7 +87,7 @@ public static class GameHost
                 break;
             case "wait": Engine.Run(float.Parse(a[1], CultureInfo.InvariantCulture)); break;
             case "show": Show(); break;
-            case "quit": Engine.Quit(); HasQuit = true; break;
+            case "quit": Engine.Quit(); break;
             default: Console.WriteLine("unknown command: " + a[0]); break;
         }
     }

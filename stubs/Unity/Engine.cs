@@ -73,9 +73,13 @@ namespace UnityEngine
             return cond();
         }
 
+        /// <summary>True once the game or the host has quit (Application.Quit included).</summary>
+        public static bool HasQuit { get; private set; }
+
         /// <summary>The host quits: OnApplicationPause(true) and OnApplicationQuit to live scripts; PlayerPrefs are written.</summary>
         public static void Quit()
         {
+            HasQuit = true;
             foreach (var mb in s_behaviours.ToArray())
                 if (!mb.m_destroyed && mb.m_awake && mb.m_gameObject.activeInHierarchy) Messages.Invoke(mb, "OnApplicationPause", true);
             foreach (var mb in s_behaviours.ToArray())
@@ -95,6 +99,7 @@ namespace UnityEngine
             s_time = s_realtime = 0; s_deltaTime = s_unscaledDeltaTime = 0; s_frame = 0;
             Time.timeScale = 1f;
             Input.Clear();
+            HasQuit = false;
             Resetting?.Invoke();
         }
     }
