@@ -147,7 +147,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         DeleteLevel(index);
         LoadPackage(conditions.packageName);
 
-        if (editPackage.levels.Length - 1 < index - 1) {
+        if (editPackage.levels.Length - 1 < index) {
             level = editPackage.levels[index - 1];
         } else {
             level = editPackage.levels[index];
