@@ -13,21 +13,21 @@ using UnityEngine;
 
 public static class GameBuilder
 {
-    public static readonly Type[] SceneTypes = { typeof(MainSceneHandler), typeof(PackageSceneHandler), typeof(LevelSceneHandler),
+    static readonly Type[] SceneTypes = { typeof(MainSceneHandler), typeof(PackageSceneHandler), typeof(LevelSceneHandler),
         typeof(PlaySceneHandler), typeof(DailySceneHandler), typeof(EditSceneHandler) };
-    public static readonly Type[] PopupTypes = { typeof(AchievementPopupHandler), typeof(DailyClearPopupHandler), typeof(DailyLockPopupHandler),
+    static readonly Type[] PopupTypes = { typeof(AchievementPopupHandler), typeof(DailyClearPopupHandler), typeof(DailyLockPopupHandler),
         typeof(DailyRewardPopupHandler), typeof(EXITPopupHandler), typeof(FailPopupHandler), typeof(LevelClearPopupHandler),
         typeof(ModeLockPopupHandler), typeof(OptionPopupHandler), typeof(PackageClearPopupHandler), typeof(PackageLockPopupHandler),
         typeof(PausePopupHandler), typeof(RewardPopupHandler), typeof(StorePopupHandler), typeof(TutorialIcePopupHandler),
         typeof(TutorialLockPopupHandler) };
-    public static readonly Type[] OverlayTypes = { typeof(SettingOverlayHandler) };
+    static readonly Type[] OverlayTypes = { typeof(SettingOverlayHandler) };
 
     // The scene's top-level objects, in the order they wake (the UI manager before Director, which hooks the back key on it).
     static readonly Type[] RootTypes = { typeof(tk2dUIManager), typeof(Director), typeof(Common), typeof(AdManager), typeof(DWATTHelper),
         typeof(GUISceneFader), typeof(QuestBannerHandler), typeof(AppsFlyerTrackerCallbacks) };
 
     // Coin packs of the store popup, one StoreItem each (their ids were inspector values; UncleBill's catalogue).
-    public static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
+    static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
 
     // Designer values: array lengths as the code indexes them, toggles wired to their handler method, abstract field types' stand-ins,
     // the design resolution.

@@ -25,7 +25,6 @@ public static class GameHost
 
     /// <summary>Errors, exceptions and failed asserts logged since the game was built.</summary>
     public static readonly List<string> Errors = new List<string>();
-    public static bool HasQuit => Engine.HasQuit;
 
     static GameHost()
     {
@@ -35,7 +34,6 @@ public static class GameHost
     /// <summary>Builds the scene and runs the boot: Director sends the game to MainScene.</summary>
     public static void Build()
     {
-        Errors.Clear();
         GameBuilder.Build();
         Engine.Run(Scene.SceneChangeTime + 0.1f);
     }

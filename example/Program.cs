@@ -3,13 +3,14 @@
  * (see GameHost), e.g.  printf 'show\ntap OnClickPlay\nwait 2\nshow\nquit\n' | dotnet run --project example
  */
 using System;
+using UnityEngine;
 
 public static class Program
 {
     public static void Main()
     {
         GameHost.Build();
-        for (string line; !GameHost.HasQuit && (line = Console.ReadLine()) != null;) GameHost.Run(line);
-        if (!GameHost.HasQuit) GameHost.Run("quit");
+        for (string line; !Engine.HasQuit && (line = Console.ReadLine()) != null;) GameHost.Run(line);
+        if (!Engine.HasQuit) GameHost.Run("quit");
     }
 }

@@ -16,7 +16,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast }
 
     public abstract class Tween
     {
@@ -157,12 +157,11 @@ namespace DG.Tweening
             return TweenerCore<Vector3>.Of(target, () => target.localPosition, v => target.localPosition = Snap(v, snapping), endValue, duration);
         }
 
-        // Drives the world rotation's euler angles. Fast takes the shortest way to the end angles
-        // (the only mode the game uses); the others go to the end angles as given.
+        // Drives the world rotation's euler angles the shortest way to the end angles (Fast, the only mode).
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             var t = TweenerCore<Vector3>.Of(target, () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration);
-            if (mode == RotateMode.Fast) t.endFromStart = (s, e) => s + new Vector3(Shortest(e.x - s.x), Shortest(e.y - s.y), Shortest(e.z - s.z));
+            t.endFromStart = (s, e) => s + new Vector3(Shortest(e.x - s.x), Shortest(e.y - s.y), Shortest(e.z - s.z));
             return t;
         }
 
@@ -193,11 +192,6 @@ namespace DG.Tweening
     public static class ShortcutExtensionsTk2d
     {
         public static Tweener DOFade(this tk2dBaseSprite target, float endValue, float duration)
-        {
-            return TweenerCore<float>.Of(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
-        }
-
-        public static Tweener DOFade(this tk2dTextMesh target, float endValue, float duration)
         {
             return TweenerCore<float>.Of(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
         }

@@ -185,8 +185,6 @@ namespace Holoville.HOTween.Core
 {
     public class TweenDelegate
     {
-        public delegate void TweenCallback();
-
         public delegate void TweenCallbackWParms(TweenEvent p_callbackData);
     }
 

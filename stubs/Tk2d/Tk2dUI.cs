@@ -138,51 +138,19 @@ public class tk2dUIScrollableArea : MonoBehaviour
     public Axes scrollAxes = Axes.YAxis;
     public GameObject contentContainer;
     [SerializeField] private float contentLength = 1;
-    [SerializeField] private float visibleAreaLength = 1;
-    [SerializeField] private float percent;
 
-    // Any value is accepted; the content stays where it is and the scroll position is re-read from it.
+    // Any value is accepted; the content stays where it is.
     public float ContentLength
     {
         get { return contentLength; }
-        set { contentLength = value; percent = ContentPercent(); }
-    }
-
-    public float VisibleAreaLength
-    {
-        get { return visibleAreaLength; }
-        set { visibleAreaLength = value; percent = ContentPercent(); }
-    }
-
-    // Scroll position, 0 (start) to 1 (end); setting it moves the content container.
-    public float Value
-    {
-        get { return percent; }
-        set
-        {
-            percent = Mathf.Clamp01(value);
-            if (contentContainer == null) return;
-            Vector3 p = contentContainer.transform.localPosition;
-            float offset = percent * ScrollRange;
-            if (scrollAxes == Axes.YAxis) p.y = offset; else p.x = -offset;
-            contentContainer.transform.localPosition = p;
-        }
-    }
-
-    float ScrollRange { get { return Mathf.Max(0, contentLength - visibleAreaLength); } }
-
-    float ContentPercent()
-    {
-        if (contentContainer == null || ScrollRange <= 0) return 0;
-        Vector3 p = contentContainer.transform.localPosition;
-        return Mathf.Clamp01((scrollAxes == Axes.YAxis ? p.y : -p.x) / ScrollRange);
+        set { contentLength = value; }
     }
 
     // A positive length is taken as given; zero measures the content's renderers along the scroll
-    // axis (content runs down from the container's origin, or right of it) and keeps the visible length.
+    // axis (content runs down from the container's origin, or right of it). No scroll position or
+    // visible length is kept: nothing reads them.
     public void CalculateContentAndVisibleLength(float content, float visible)
     {
-        if (visible > 0) visibleAreaLength = visible;
         ContentLength = content > 0 ? content : MeasureContentLength();
     }
 

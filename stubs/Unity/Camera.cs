@@ -12,28 +12,17 @@ namespace UnityEngine
         public static int height { get; set; } = 1280;
         public static float dpi { get; set; } = 320f;
         public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
-        float m_aspect = -1f;
         public float depth { get; set; }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public float aspect { get => m_aspect > 0 ? m_aspect : pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight; set => m_aspect = value; }
-        public void ResetAspect() => m_aspect = -1f;
+        public float aspect => pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight;
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
@@ -48,7 +37,6 @@ namespace UnityEngine
         }
         public static Camera[] allCameras => Engine.s_objects.Where(g => !g.m_destroyed && g.activeInHierarchy)
             .Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.enabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         // camera-local point for a viewport point (0..1) at distance z
         Vector3 ViewportToLocal(Vector3 v) => new Vector3((v.x * 2 - 1) * orthographicSize * aspect, (v.y * 2 - 1) * orthographicSize, v.z);
@@ -69,7 +57,6 @@ namespace UnityEngine
             var r = pixelRect;
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
         public Vector3 WorldToScreenPoint(Vector3 w) => ViewportToScreenPoint(WorldToViewportPoint(w));
         public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
         public Ray ViewportPointToRay(Vector3 v)
@@ -77,20 +64,18 @@ namespace UnityEngine
             v.z = nearClipPlane;
             return new Ray(ViewportToWorldPoint(v), transform.rotation * Vector3.forward);
         }
-        public void Render() { }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         internal virtual bool Intersect(Ray ray, out float distance) { distance = 0; return false; }
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             if (!enabled || !Intersect(ray, out float d) || d > maxDistance) return false;
-            hitInfo = new RaycastHit(this, ray.GetPoint(d), d);
+            hitInfo = new RaycastHit(this, d);
             return true;
         }
     }
@@ -140,36 +125,15 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal RaycastHit(Collider c, Vector3 p, float d) { collider = c; point = p; distance = d; normal = Vector3.back; }
+        internal RaycastHit(Collider c, float d) { collider = c; distance = d; }
         public Collider collider { get; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => null;
-        public Vector3 point { get; }
-        public Vector3 normal { get; }
         public float distance { get; }
     }
 
-    public sealed class Rigidbody : Component { public bool isKinematic { get; set; } }
-
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+        /// <summary>The nearest hit on an enabled collider of an active object in the layer mask.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            var all = RaycastAll(ray, maxDistance, layerMask);
-            hitInfo = all.Length > 0 ? all[0] : default;
-            return all.Length > 0;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-            => RaycastAll(ray, maxDistance, layerMask).Length > 0;
-
-        /// <summary>Hits on enabled colliders of active objects in the layer mask, nearest first.</summary>
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
             foreach (var go in Engine.s_objects.ToArray())
@@ -178,7 +142,8 @@ namespace UnityEngine
                 foreach (var c in go.m_components)
                     if (c is Collider col && !col.m_destroyed && col.Raycast(ray, out var h, maxDistance)) hits.Add(h);
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
+            return hits.Count > 0;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             if (original is null || original.m_destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_gameObject;
@@ -29,14 +29,12 @@ namespace UnityEngine
             {
                 t.m_parent = parent;
                 parent.m_children.Add(t);
-                if (worldPositionStays && position == null)
+                if (worldPositionStays)
                 {
                     var st = src.m_transform;
                     t.position = st.position; t.rotation = st.rotation;
                 }
             }
-            if (position != null) t.position = position.Value;
-            if (rotation != null) t.rotation = rotation.Value;
             foreach (var pair in map) if (pair.Value is GameObject g) Engine.s_objects.Add(g);
             foreach (var pair in map) if (pair.Value is MonoBehaviour mb) Engine.s_behaviours.Add(mb);
             if (root.activeInHierarchy) Lifecycle.Activate(root);

@@ -22,31 +22,14 @@ namespace UnityEngine
 
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject?.m_transform;
-        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
         public bool CompareTag(string t) => m_gameObject.CompareTag(t);
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => m_gameObject.BroadcastMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, options);
 
         internal void DestroyComponent()
         {
@@ -87,10 +70,7 @@ namespace UnityEngine
     {
         internal bool m_awake, m_live, m_started;
 
-        public bool useGUILayout { get; set; } = true;
-        public static void print(object message) => Debug.Log(message);
-
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -101,19 +81,9 @@ namespace UnityEngine
                 return null;
             }
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return Coroutines.Start(this, routine, methodName);
+            return Coroutines.Start(this, routine);
         }
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.m_root == routine);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.m_methodName == methodName);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
-
-        public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Coroutines.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
     }
 
     public class Transform : Component, IEnumerable
@@ -126,7 +96,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
         public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -138,11 +107,9 @@ namespace UnityEngine
             get => m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation;
             set => m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -154,34 +121,15 @@ namespace UnityEngine
             var q = m_parent == null ? p : m_parent.InverseTransformPoint(p);
             return Vector3.Scale(Inv(m_localScale), Quaternion.Inverse(m_localRotation) * (q - m_localPosition));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         static Vector3 Inv(Vector3 s) => new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
-
-        public void Translate(Vector3 d) => position += rotation * d;
-        public void Rotate(Vector3 euler) => m_localRotation = m_localRotation * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         // ---- hierarchy ----
         public Transform parent { get => m_parent; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
-        public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-        public void SetSiblingIndex(int i)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Math.Clamp(i, 0, m_parent.m_children.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() => m_children.ToList().GetEnumerator();
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_parent || m_destroyed) return;
@@ -198,7 +146,6 @@ namespace UnityEngine
             }
             Lifecycle.Transition(m_gameObject, was);
         }
-        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null); }
 
         // Direct child by name, inactive ones included; "a/b" walks a path.
         public Transform Find(string n)

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -12,9 +11,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-        internal static readonly List<(Object obj, double at)> s_pendingDestroy = new List<(Object, double)>();
         internal static double s_time, s_realtime;
-        internal static float s_deltaTime, s_unscaledDeltaTime;
+        internal static float s_deltaTime;
         internal static int s_frame;
         internal static bool s_inStep;
 
@@ -32,7 +30,6 @@ namespace UnityEngine
             try
             {
                 s_frame++;
-                s_unscaledDeltaTime = FrameSeconds;
                 s_deltaTime = FrameSeconds * Time.timeScale;
                 s_time += s_deltaTime;
                 s_realtime += FrameSeconds;
@@ -43,35 +40,17 @@ namespace UnityEngine
                     if (mb.m_live && !mb.m_started && !mb.m_destroyed) { mb.m_started = true; Lifecycle.Call(mb, "Start"); }
                 foreach (var mb in live)
                     if (mb.m_live && mb.m_started && !mb.m_destroyed) Lifecycle.Call(mb, "Update");
-                Coroutines.Tick(false);
+                Coroutines.Tick();
                 try { Frame?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 foreach (var mb in live)
                     if (mb.m_live && mb.m_started && !mb.m_destroyed) Lifecycle.Call(mb, "LateUpdate");
-                Coroutines.Tick(true);
                 s_behaviours.RemoveAll(b => b.m_destroyed);
             }
             finally { s_inStep = false; }
-            foreach (var d in s_pendingDestroy.Where(d => d.at <= s_time + 1e-6).ToList())
-            {
-                s_pendingDestroy.Remove(d);
-                Object.DestroyImmediate(d.obj);
-            }
         }
 
         public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
         public static void Run(float seconds) => Step(Math.Max(0, (int)Math.Ceiling(seconds / FrameSeconds - 1e-4)));
-
-        /// <summary>Steps frames until cond() holds (checked before each frame); false if maxSeconds of game time pass first.</summary>
-        public static bool RunUntil(Func<bool> cond, float maxSeconds = 30f)
-        {
-            int frames = (int)Math.Ceiling(maxSeconds / FrameSeconds);
-            for (int i = 0; i < frames; i++)
-            {
-                if (cond()) return true;
-                Step();
-            }
-            return cond();
-        }
 
         /// <summary>True once the game or the host has quit (Application.Quit included).</summary>
         public static bool HasQuit { get; private set; }
@@ -94,9 +73,8 @@ namespace UnityEngine
                 if (!go.m_destroyed && go.transform.m_parent == null) go.DestroyHierarchy(false);
             s_objects.Clear();
             s_behaviours.Clear();
-            s_pendingDestroy.Clear();
             Coroutines.Clear();
-            s_time = s_realtime = 0; s_deltaTime = s_unscaledDeltaTime = 0; s_frame = 0;
+            s_time = s_realtime = 0; s_deltaTime = 0; s_frame = 0;
             Time.timeScale = 1f;
             Input.Clear();
             HasQuit = false;
@@ -108,14 +86,9 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.s_time;
         public static float deltaTime => Engine.s_deltaTime;
-        public static float unscaledTime => (float)Engine.s_realtime;
-        public static float unscaledDeltaTime => Engine.s_unscaledDeltaTime;
         public static float realtimeSinceStartup => (float)Engine.s_realtime;
-        public static float timeSinceLevelLoad => (float)Engine.s_time;
         public static float smoothDeltaTime => Engine.s_deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => Engine.s_frame;
     }
 
     // Script messages: Awake/OnEnable/OnDisable with activation, and calls by name through reflection.
@@ -220,13 +193,6 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {name} has no receiver!");
             return any;
-        }
-
-        internal static void Broadcast(GameObject go, string name, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var t in go.GetComponentsInChildren<Transform>()) any |= Send(t.gameObject, name, value, SendMessageOptions.DontRequireReceiver);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {name} has no receiver!");
         }
     }
 }

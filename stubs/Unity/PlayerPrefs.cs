@@ -56,7 +56,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out var v) ? v : defaultValue ?? "";
         public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
         public static void DeleteKey(string key) => Remove(key);
-        public static void DeleteAll() { s_store = new Store(); if (File.Exists(FilePath)) File.Delete(FilePath); }
 
         public static void Save()
         {

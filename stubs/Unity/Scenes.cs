@@ -2,21 +2,18 @@
 // written for this project, not the engine's code. There are no scene files: one scene, "Main", is always loaded.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Additive = 1 }
 
     public struct Scene
     {
         internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public bool isLoaded => IsValid();
-        public int buildIndex => IsValid() ? 0 : -1;
         public bool IsValid() => name == SceneManager.s_active;
     }
 
     public static class SceneManager
     {
         internal static string s_active = "Main";
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => new Scene(s_active);
         public static Scene GetSceneByName(string name) => new Scene(name);
         public static bool SetActiveScene(Scene scene) => scene.IsValid();
@@ -25,9 +22,7 @@ namespace UnityEngine.SceneManagement
             Debug.LogError($"Scene '{sceneName}' couldn't be loaded: no scenes are built into this host.");
             return new AsyncOperation();
         }
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static bool UnloadScene(string sceneName) => false;
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => new AsyncOperation();
     }
 }
 
@@ -36,12 +31,11 @@ namespace UnityEngine.UI
     public class Text : MonoBehaviour
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.black;
     }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
+    /// <summary>Only the namespace is imported; no member is used.</summary>
     public interface ISocialPlatform { }
-    public interface ILocalUser { string userName { get; } string id { get; } bool authenticated { get; } }
 }

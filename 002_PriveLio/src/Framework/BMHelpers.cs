@@ -15,8 +15,6 @@ public static class BMTerms
 
     public static void ShowTerms()
     {
-        if (Application.systemLanguage != SystemLanguage.Korean || IsTermsAgree()) return;
-
         PriveLio.Platform.SystemAlert("이용약관", "서비스 이용약관 및 개인정보 처리방침에 동의하십니까?", "동의", "취소", (agreed) =>
         {
             if (!agreed) return;
@@ -50,7 +48,7 @@ public static class BMTool
 namespace PriveLio
 {
     /// <summary>
-    /// Static view of the platform settings: appID, storeType and appDisplayName mirror Context.BMPlatform;
+    /// Static view of the platform settings: appID and storeType mirror Context.BMPlatform;
     /// isFirstRun is true only on the very first launch ever (kept in PlayerPrefs, read again after Engine.Reset).
     /// </summary>
     public static class BMPlatform
@@ -79,6 +77,5 @@ namespace PriveLio
 
         public static string appID { get { return Context.BMPlatform.appID; } }
         public static PlatformContext.StoreType storeType { get { return Context.BMPlatform.storeType; } }
-        public static string appDisplayName { get { return Context.BMPlatform.appDisplayName; } }
     }
 }

@@ -18,12 +18,7 @@ namespace Firebase.Messaging
 
     public class TokenReceivedEventArgs : EventArgs
     {
-        public TokenReceivedEventArgs(string token)
-        {
-            Token = token;
-        }
-
-        public string Token { get; private set; }
+        public string Token { get; }
     }
 
     public class MessageReceivedEventArgs : EventArgs

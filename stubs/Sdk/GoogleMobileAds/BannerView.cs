@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Google Mobile Ads Unity plugin's BannerView (GoogleMobileAds.Api), written from
- * AdMobBannerImpl.cs. No network, nothing drawn: LoadAd raises OnAdLoaded (or OnAdFailedToLoad when
- * MobileAds.LoadsFail) synchronously with the banner as sender; a destroyed banner loads nothing.
+ * AdMobBannerImpl.cs. No network, nothing drawn: LoadAd raises OnAdLoaded synchronously with the banner
+ * as sender; a destroyed banner loads nothing.
  */
 using System;
 
@@ -28,12 +28,8 @@ namespace GoogleMobileAds.Api
         {
             if (destroyed)
                 return;
-            AdFailedToLoadEventArgs failure;
-            adapter = MobileAds.Serve("banner " + adUnitId, out failure);
-            if (failure != null)
-                OnAdFailedToLoad?.Invoke(this, failure);
-            else
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            adapter = MobileAds.Serve("banner " + adUnitId);
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Nothing is drawn, so showing and hiding change nothing here.</summary>

@@ -1,8 +1,7 @@
 /*
  * Stand-in for the Google Mobile Ads Unity plugin's InterstitialAd (GoogleMobileAds.Api), written from
- * AdMobInterstitialImpl.cs. No network: LoadAd raises OnAdLoaded (or OnAdFailedToLoad when
- * MobileAds.LoadsFail); Show on a loaded ad raises OnAdOpening, OnAdLeavingApplication (only when
- * MobileAds.UserClicks), then OnAdClosed, synchronously with the ad as sender. An ad shows once.
+ * AdMobInterstitialImpl.cs. No network: LoadAd raises OnAdLoaded; Show on a loaded ad raises
+ * OnAdOpening, then OnAdClosed, synchronously with the ad as sender. An ad shows once.
  */
 using System;
 
@@ -30,13 +29,9 @@ namespace GoogleMobileAds.Api
         {
             if (destroyed)
                 return;
-            AdFailedToLoadEventArgs failure;
-            adapter = MobileAds.Serve("interstitial " + adUnitId, out failure);
-            loaded = failure == null;
-            if (failure != null)
-                OnAdFailedToLoad?.Invoke(this, failure);
-            else
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            adapter = MobileAds.Serve("interstitial " + adUnitId);
+            loaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -50,8 +45,6 @@ namespace GoogleMobileAds.Api
                 return;
             loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-            if (MobileAds.UserClicks)
-                OnAdLeavingApplication?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 

@@ -3,8 +3,8 @@
  * PriveLio/Promotion/AdMob*Impl.cs. The ad service is not rebuilt: no network, nothing is drawn.
  * A load succeeds at once and raises the loaded event; Show raises opening, (rewarded video only)
  * completed and rewarded, then closed. Every event is raised synchronously on the calling thread
- * with the ad object as sender. Host switches: MobileAds.LoadsFail (loads fail with "No fill"),
- * MobileAds.UserClicks (each shown ad is clicked: the leaving-application event comes before closed).
+ * with the ad object as sender. No load fails and no ad is clicked, so the failed-to-load and
+ * leaving-application events are never raised.
  */
 using System;
 using System.Collections.Generic;
@@ -13,12 +13,6 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        /// <summary>Host switch: every following load fails.</summary>
-        public static bool LoadsFail { get; set; }
-
-        /// <summary>Host switch: every following shown ad is clicked by the user.</summary>
-        public static bool UserClicks { get; set; }
-
         public static void Initialize(string appId)
         {
             Console.WriteLine("[MobileAds] Initialize " + appId);
@@ -34,12 +28,11 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("[MobileAds] SetApplicationMuted " + muted);
         }
 
-        /// <summary>Answers a load: the adapter that served it, or null (and the failure args) when it failed.</summary>
-        internal static string Serve(string what, out AdFailedToLoadEventArgs failure)
+        /// <summary>Answers a load: the adapter that served it.</summary>
+        internal static string Serve(string what)
         {
-            Console.WriteLine("[MobileAds] load " + what + (LoadsFail ? ": no fill" : ": loaded"));
-            failure = LoadsFail ? new AdFailedToLoadEventArgs { Message = "No fill" } : null;
-            return LoadsFail ? null : "AdMobAdapter";
+            Console.WriteLine("[MobileAds] load " + what + ": loaded");
+            return "AdMobAdapter";
         }
     }
 
@@ -62,37 +55,28 @@ namespace GoogleMobileAds.Api
     {
     }
 
+    // Nothing serves ads by what a request carries, so its extras are not kept.
     public class AdRequest
     {
-        readonly Dictionary<string, string> extras;
-        readonly List<Mediation.MediationExtras> mediationExtras;
-
-        AdRequest(Builder builder)
+        AdRequest()
         {
-            extras = new Dictionary<string, string>(builder.extras);
-            mediationExtras = new List<Mediation.MediationExtras>(builder.mediationExtras);
         }
 
         public class Builder
         {
-            internal readonly Dictionary<string, string> extras = new Dictionary<string, string>();
-            internal readonly List<Mediation.MediationExtras> mediationExtras = new List<Mediation.MediationExtras>();
-
             public Builder AddExtra(string key, string value)
             {
-                extras[key] = value;
                 return this;
             }
 
             public Builder AddMediationExtras(Mediation.MediationExtras extras)
             {
-                mediationExtras.Add(extras);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest(this);
+                return new AdRequest();
             }
         }
     }

@@ -1,9 +1,8 @@
 /*
  * Stand-in for the Google Mobile Ads Unity plugin's RewardBasedVideoAd singleton (GoogleMobileAds.Api),
- * written from AdMobVideoImpl.cs. No network: LoadAd raises OnAdLoaded (or OnAdFailedToLoad when
- * MobileAds.LoadsFail); Show on a loaded ad raises OnAdOpening, OnAdCompleted, OnAdRewarded (one
- * "reward" of 1), OnAdLeavingApplication (only when MobileAds.UserClicks), then OnAdClosed,
- * synchronously with the ad as sender. Engine.Reset drops the singleton (and its handlers).
+ * written from AdMobVideoImpl.cs. No network: LoadAd raises OnAdLoaded; Show on a loaded ad raises OnAdOpening,
+ * OnAdCompleted, OnAdRewarded (one "reward" of 1), then OnAdClosed, synchronously with the ad as
+ * sender. Engine.Reset drops the singleton (and its handlers).
  */
 using System;
 
@@ -40,13 +39,9 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdFailedToLoadEventArgs failure;
-            adapter = MobileAds.Serve("rewarded video " + adUnitId, out failure);
-            loaded = failure == null;
-            if (failure != null)
-                OnAdFailedToLoad?.Invoke(this, failure);
-            else
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            adapter = MobileAds.Serve("rewarded video " + adUnitId);
+            loaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -62,8 +57,6 @@ namespace GoogleMobileAds.Api
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdCompleted?.Invoke(this, EventArgs.Empty);
             OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
-            if (MobileAds.UserClicks)
-                OnAdLeavingApplication?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 

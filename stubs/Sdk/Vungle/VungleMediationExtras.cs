@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Google Mobile Ads Vungle mediation adapter's extras
  * (GoogleMobileAds.Api.Mediation.Vungle), written from AdMobInterstitialImpl.cs and AdMobVideoImpl.cs:
- * the placement ids are kept in Extras ("allPlacements", comma-separated) and go with the request.
+ * the placement ids are kept in Extras ("allPlacements", comma-separated).
  */
 using GoogleMobileAds.Api.Mediation;
 

@@ -16,7 +16,7 @@ namespace PriveLio
             "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE", "IS", "LI", "NO", "GB" };
 
         /// <summary>
-        /// Boot hook, the first call in Director.Awake, so it runs again on every boot (also after
+        /// Boot hook, called from Director.Awake, so it runs again on every boot (also after
         /// Engine.Reset): session profile, wallet counts, quests, and the push route to ControlCenter.
         /// </summary>
         public static void Init()
@@ -43,7 +43,7 @@ namespace PriveLio
         }
 
         /// <summary>
-        /// Consent given through the privacy notice and kept in PlayerPrefs; false until then.
+        /// Consent as kept in PlayerPrefs; this build has no consent dialog that records it, so it stays false.
         /// </summary>
         public static bool IsGDPRAgreed
         {

@@ -41,7 +41,6 @@ namespace PriveLio.Promotion
         public AdManager.AdType AdType { get { return AdManager.AdType.VIDEO; } }
         public bool IsLoaded { get { return IsLoadedImpl(); } }
         public bool IsLoadable { get { return IsLoadableImpl(); } }
-        public bool IsAvailable { get { return IsAvailableImpl(); } }
 
         public abstract void Initialize();
         public abstract bool IsLoadedImpl();
@@ -61,8 +60,6 @@ namespace PriveLio.Promotion
     {
         protected AdManagerCallbackListener admanagerCallback = new AdManagerCallbackListener();
 
-        public AdManager.AdType AdType { get { return AdManager.AdType.BANNER; } }
-        public bool IsLoaded { get { return IsLoadedImpl(); } }
         public bool IsLoadable { get { return IsLoadableImpl(); } }
         public bool IsVisible { get { return IsVisibleImpl(); } }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using PriveLio.Diagnostics;
 
@@ -59,7 +58,7 @@ namespace PriveLio.Quest
     }
 
     /// <summary>
-    /// Creates one instance of every Quest class in the loaded assemblies (Platform.Init calls Init on
+    /// Creates one instance of every Quest class of the game (Platform.Init calls Init on
     /// every boot). Quests already done are REWARDED at once; the rest track events. When a quest
     /// becomes ACHIEVED each OnAchievedQuest handler runs as a coroutine (the banner); when it becomes
     /// REWARDED its tracking ends and RewardCount of RewardItemName goes into the Wallet.
@@ -89,7 +88,8 @@ namespace PriveLio.Quest
         {
             StopTracking();
 
-            quests = FindQuestTypes()
+            quests = typeof(Quest).Assembly.GetTypes()
+                .Where(t => !t.IsAbstract && t.IsSubclassOf(typeof(Quest)))
                 .Select(t => (Quest)Activator.CreateInstance(t))
                 .OrderBy(q => q.GroupIndex * 100 + q.Index)
                 .ThenBy(q => q.ID, StringComparer.Ordinal)
@@ -118,28 +118,6 @@ namespace PriveLio.Quest
                     quest.EndTracking();
             }
             quests = new List<Quest>();
-        }
-
-        static IEnumerable<Type> FindQuestTypes()
-        {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-
-                foreach (Type type in types)
-                {
-                    if (type != null && !type.IsAbstract && type.IsSubclassOf(typeof(Quest)) && type.GetConstructor(Type.EmptyTypes) != null)
-                        yield return type;
-                }
-            }
         }
 
         internal static void OnStateChanged(Quest quest, STATE prev)

@@ -71,34 +71,18 @@ namespace PriveLio
 
     /// <summary>
     /// Buys through the billing service (Billing.BillingService.Current) and grants the rewards into the
-    /// Wallet only when the store reports the product paid. The callback always comes, exactly once,
-    /// because the callers lock the scene until it does.
+    /// Wallet only when the store reports the product paid; then answers onDone.
     /// </summary>
     public static class StoreService
     {
         public static void ProcessBuyItem(ShopItem item, Action<bool> onDone)
         {
-            Action<bool> finish = Once(onDone);
-            if (item == null)
+            Billing.BillingService.Current.Purchase(item.productId, (paid) =>
             {
-                finish(false);
-                return;
-            }
-
-            try
-            {
-                Billing.BillingService.Current.Purchase(item.productId, (paid) =>
-                {
-                    if (paid)
-                        Grant(item);
-                    finish(paid);
-                });
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                finish(false);
-            }
+                if (paid)
+                    Grant(item);
+                Platform.SafeCallback(onDone, paid);
+            });
         }
 
         /// <summary>
@@ -106,28 +90,19 @@ namespace PriveLio
         /// </summary>
         public static void ProcessRestoreAllPurchases(Action<bool> onDone)
         {
-            Action<bool> finish = Once(onDone);
-            try
+            Billing.BillingService.Current.RestorePurchases((ok, productIds) =>
             {
-                Billing.BillingService.Current.RestorePurchases((ok, productIds) =>
+                if (ok)
                 {
-                    if (ok && productIds != null)
+                    foreach (string productId in productIds)
                     {
-                        foreach (string productId in productIds)
-                        {
-                            ShopItem item = Context.UncleBill.GetShopItemByID(productId);
-                            if (item != null && item.rewards.TrueForAll(p => Wallet.GetItemCount(p.itemId) == 0))
-                                Grant(item);
-                        }
+                        ShopItem item = Context.UncleBill.GetShopItemByID(productId);
+                        if (item != null && item.rewards.TrueForAll(p => Wallet.GetItemCount(p.itemId) == 0))
+                            Grant(item);
                     }
-                    finish(ok);
-                });
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                finish(false);
-            }
+                }
+                Platform.SafeCallback(onDone, ok);
+            });
         }
 
         static void Grant(ShopItem item)
@@ -138,18 +113,6 @@ namespace PriveLio
                 DWATTHelper.logItemBuy(package.itemId, package.count, Wallet.GetItemCount(package.itemId), item.productId);
             }
             Wallet.Save();
-        }
-
-        static Action<bool> Once(Action<bool> onDone)
-        {
-            bool done = false;
-            return (result) =>
-            {
-                if (done)
-                    return;
-                done = true;
-                Platform.SafeCallback(onDone, result);
-            };
         }
     }
 }
