@@ -1,6 +1,6 @@
 /*
  * Stand-in for DOTween's internals (DG.Tweening.Core): the list of running tweens, stepped on every
- * UnityEngine.Engine.Frame by the scaled frame time and cleared on Engine.Resetting; the value
+ * UnityEngine.Engine.Frame by the scaled frame time; the value
  * tweener; and the eases. A tween whose target was destroyed is dropped without a word, and an error
  * in a callback is logged, not thrown, as in DOTween's safe mode.
  */
@@ -21,7 +21,6 @@ namespace DG.Tweening.Core
             {
                 hooked = true;
                 Engine.Frame += Update;
-                Engine.Resetting += active.Clear;
             }
             active.Add(t);
         }

@@ -272,7 +272,6 @@ namespace Holoville.HOTween.Core
             {
                 hooked = true;
                 Engine.Frame += Update;
-                Engine.Resetting += running.Clear;
             }
             running.Add(c);
         }

@@ -99,11 +99,5 @@ namespace UnityEngine
         {
             foreach (var c in s_running.Where(c => c.m_owner == owner).ToList()) Finish(c);
         }
-
-        internal static void Clear()
-        {
-            foreach (var c in s_running) c.m_done = true;
-            s_running.Clear();
-        }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
         public static float FrameSeconds { get; set; } = 1f / 30f;
         /// <summary>Raised once a frame after coroutines and before LateUpdate (tween stand-ins advance here).</summary>
         public static event Action Frame;
-        /// <summary>Raised by Reset after every object is gone; other stand-ins drop their state.</summary>
-        public static event Action Resetting;
 
         public static void Step()
         {
@@ -64,21 +62,6 @@ namespace UnityEngine
             foreach (var mb in s_behaviours.ToArray())
                 if (!mb.m_destroyed && mb.m_awake && mb.m_gameObject.activeInHierarchy) Lifecycle.Call(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
-        }
-
-        /// <summary>Destroys every object and clears coroutines, time and input; PlayerPrefs stay.</summary>
-        public static void Reset()
-        {
-            foreach (var go in s_objects.ToArray())
-                if (!go.m_destroyed && go.transform.m_parent == null) go.DestroyHierarchy(false);
-            s_objects.Clear();
-            s_behaviours.Clear();
-            Coroutines.Clear();
-            s_time = s_realtime = 0; s_deltaTime = 0; s_frame = 0;
-            Time.timeScale = 1f;
-            Input.Clear();
-            HasQuit = false;
-            Resetting?.Invoke();
         }
     }
 

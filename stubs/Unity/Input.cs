@@ -49,14 +49,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Clear()
-        {
-            s_mouseQueue.Clear(); s_keyQueue.Clear();
-            s_held = s_down = s_up = false;
-            s_keys.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
-            s_mouse = Vector3.zero;
-        }
-
         // ---- game side: only the left button (0) is ever pressed ----
         public static Vector3 mousePosition => s_mouse;
         public static bool GetMouseButton(int button) => button == 0 && s_held;

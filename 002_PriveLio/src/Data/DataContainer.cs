@@ -1,7 +1,7 @@
 /*
  * Holds the one data tree every scene reads. The first use loads the level content (data.bytes,
  * written by DataBuilder, next to the assembly); records are read from PlayerPrefs by key as they
- * are first used. UnityEngine.Engine.Resetting drops the tree, so the next use loads it afresh.
+ * are first used.
  */
 using System;
 using System.IO;
@@ -9,11 +9,6 @@ using System.IO;
 public class DataContainer<T> where T : class
 {
     static T data;
-
-    static DataContainer()
-    {
-        UnityEngine.Engine.Resetting += () => data = null;
-    }
 
     public static T Data => data ??= Load();
 

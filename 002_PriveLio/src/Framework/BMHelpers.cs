@@ -49,17 +49,12 @@ namespace PriveLio
 {
     /// <summary>
     /// Static view of the platform settings: appID and storeType mirror Context.BMPlatform;
-    /// isFirstRun is true only on the very first launch ever (kept in PlayerPrefs, read again after Engine.Reset).
+    /// isFirstRun is true only on the very first launch ever (kept in PlayerPrefs).
     /// </summary>
     public static class BMPlatform
     {
         const string kLaunchedKey = "BMPlatform.Launched";
         static bool? firstRun;
-
-        static BMPlatform()
-        {
-            Engine.Resetting += () => { firstRun = null; };
-        }
 
         public static bool isFirstRun
         {

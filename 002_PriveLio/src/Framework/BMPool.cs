@@ -11,18 +11,12 @@ public class BMRecycler : MonoBehaviour
 /// <summary>
 /// Pools of prefab instances by key. The host registers each key's prefab with Register;
 /// GetItem reuses an abandoned instance of the key or instantiates the prefab, then parents and activates it.
-/// Engine.Reset destroys the prefabs too, so it empties the registry: register again after a reset.
 /// </summary>
 public static class BMPool
 {
     static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
     static readonly Dictionary<string, Stack<GameObject>> abandoned = new Dictionary<string, Stack<GameObject>>();
     static readonly Dictionary<GameObject, string> keys = new Dictionary<GameObject, string>();
-
-    static BMPool()
-    {
-        Engine.Resetting += () => { Clear(); prefabs.Clear(); };
-    }
 
     public static void Register(string key, GameObject prefab)
     {

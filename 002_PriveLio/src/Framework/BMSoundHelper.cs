@@ -11,11 +11,6 @@ public static class BMSoundHelper
 
     static string playingBGM;
 
-    static BMSoundHelper()
-    {
-        Engine.Resetting += () => { playingBGM = null; };
-    }
-
     public static bool EnableBGM
     {
         get { return PlayerPrefs.GetInt(kEnableBGMKey, 1) == 1; }

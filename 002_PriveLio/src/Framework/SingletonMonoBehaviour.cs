@@ -1,16 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Instance is the last T whose Awake ran; null before that and after Engine.Reset.
+/// Instance is the last T whose Awake ran; null before that.
 /// </summary>
 public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
     public static T Instance { get; private set; }
-
-    static SingletonMonoBehaviour()
-    {
-        Engine.Resetting += () => { Instance = null; };
-    }
 
     protected virtual void Awake()
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Runs coroutines and delayed calls on one hidden persistent object, so they outlive every scene and popup.
-/// The object is made on first use and made again after Engine.Reset destroys it.
+/// The object is made on first use.
 /// Actions from other threads are queued and run on the main thread when the next frame ends.
 /// </summary>
 public static class TaskManager
@@ -18,11 +18,6 @@ public static class TaskManager
     static TaskManager()
     {
         Engine.Frame += RunMainThreadQueue;
-        Engine.Resetting += () =>
-        {
-            runner = null;
-            lock (mainThreadQueue) mainThreadQueue.Clear();
-        };
     }
 
     static TaskRunner Runner

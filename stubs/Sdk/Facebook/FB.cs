@@ -1,8 +1,7 @@
 /*
  * Stand-in for the Facebook Unity SDK (Facebook.Unity, Facebook.MiniJSON), written from the game's
  * calls in Director.cs: Init marks the SDK initialized and calls its delegate once; ActivateApp
- * (the app-activation app event) is only printed. No network. Engine.Reset drops the initialized
- * state, as a restarted app starts uninitialized.
+ * (the app-activation app event) is only printed. No network.
  */
 using System;
 
@@ -14,11 +13,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        static FB()
-        {
-            UnityEngine.Engine.Resetting += () => IsInitialized = false;
-        }
-
         public static bool IsInitialized { get; private set; }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)

@@ -2,7 +2,7 @@
  * Stand-in for the Google Mobile Ads Unity plugin's RewardBasedVideoAd singleton (GoogleMobileAds.Api),
  * written from AdMobVideoImpl.cs. No network: LoadAd raises OnAdLoaded; Show on a loaded ad raises OnAdOpening,
  * OnAdCompleted, OnAdRewarded (one "reward" of 1), then OnAdClosed, synchronously with the ad as
- * sender. Engine.Reset drops the singleton (and its handlers).
+ * sender.
  */
 using System;
 
@@ -14,11 +14,6 @@ namespace GoogleMobileAds.Api
 
         string adapter;
         bool loaded;
-
-        static RewardBasedVideoAd()
-        {
-            UnityEngine.Engine.Resetting += () => instance = null;
-        }
 
         RewardBasedVideoAd()
         {

@@ -2,7 +2,7 @@
  * Stand-in for the Google Play Games plugin's game-thread helper (GooglePlayGames.OurUtils), written
  * from GooglePlayGames/Native/CallbackUtils.cs and the room stand-in: actions from any thread are
  * queued and run in order on the next Engine.Frame (actions queued while running wait one more
- * frame). Engine.Reset drops the queue.
+ * frame).
  */
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,6 @@ namespace GooglePlayGames.OurUtils
         static PlayGamesHelperObject()
         {
             Engine.Frame += RunQueued;
-            Engine.Resetting += () => { lock (queue) queue.Clear(); };
         }
 
         public static void RunOnGameThread(Action action)

@@ -14,7 +14,7 @@
  *   OnParticipantLeft. CreateQuickGame while in a room leaves it first (without OnLeftRoom).
  * - Listener calls are queued through PlayGamesHelperObject.RunOnGameThread and arrive on the next
  *   Engine.Frame (Engine.Step), as from the network; a member that left its room hears nothing more
- *   from it. Engine.Reset drops every room, client and queued call.
+ *   from it.
  */
 using System;
 using System.Collections.Generic;
@@ -67,17 +67,6 @@ namespace GooglePlayGames
         Room room;
         Participant self;
         RealTimeMultiplayerListener listener;
-
-        static RealTimeClient()
-        {
-            Engine.Resetting += () =>
-            {
-                clients.Clear();
-                waiting.Clear();
-                lastParticipantId = 0;
-                PlayGamesPlatform.CurrentPlayer = PlayGamesPlatform.DefaultPlayer;
-            };
-        }
 
         RealTimeClient(string player)
         {

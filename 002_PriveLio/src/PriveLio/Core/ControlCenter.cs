@@ -17,12 +17,6 @@ namespace PriveLio
 
         public static Action<Msg> OnMessageArrived;
 
-        static ControlCenter()
-        {
-            // A restart drops the destroyed Director's receiver; the new Director sets its own.
-            Engine.Resetting += () => { OnMessageArrived = null; };
-        }
-
         /// <summary>
         /// Called by Platform.Init on every boot; touching SeltaVex.Push starts it (its static
         /// constructor hooks the messaging service). The handler is added once.

@@ -16,8 +16,8 @@ namespace PriveLio
             "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE", "IS", "LI", "NO", "GB" };
 
         /// <summary>
-        /// Boot hook, called from Director.Awake, so it runs again on every boot (also after
-        /// Engine.Reset): session profile, wallet counts, quests, and the push route to ControlCenter.
+        /// Boot hook, called from Director.Awake on every boot: session profile, wallet counts, quests,
+        /// and the push route to ControlCenter.
         /// </summary>
         public static void Init()
         {

@@ -24,12 +24,6 @@ namespace PriveLio
 
         public static event Action<InventoryItem, int> itemChangedCallback;
 
-        static Wallet()
-        {
-            // A restart drops the listeners of the destroyed scene objects, as a new process would.
-            Engine.Resetting += () => { itemChangedCallback = null; };
-        }
-
         static string Key(string id)
         {
             return "Wallet." + id;

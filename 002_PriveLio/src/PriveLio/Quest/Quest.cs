@@ -74,16 +74,6 @@ namespace PriveLio.Quest
 
         public static int RewardedCount { get { return quests.Count(q => q.State == STATE.REWARDED); } }
 
-        static QuestManager()
-        {
-            // A restart drops the banner handler of the destroyed scene and the old quests' listeners.
-            Engine.Resetting += () =>
-            {
-                OnAchievedQuest = null;
-                StopTracking();
-            };
-        }
-
         internal static void Init()
         {
             StopTracking();
