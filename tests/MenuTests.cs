@@ -2,19 +2,9 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 
-/// <summary>A player's moves and the saved state the menu and economy tests read.</summary>
+/// <summary>Coins given as a test's setup, and the saved state the menu and economy tests read.</summary>
 static class MenuPlayer
 {
-    static readonly string[] Dirs = { "up", "right", "down", "left" };
-
-    /// <summary>Swipes the hint solution of the level in play, letting the board settle after each swipe; returns the clear screen.</summary>
-    public static string ClearByHints(this Game g)
-    {
-        var level = g.Root.currentLevel;
-        foreach (var h in level.hint) g.Do($"swipe {h.x} {h.y} {Dirs[h.hintType]}", "wait 2");
-        return g.Do("wait 2", "show");
-    }
-
     public static void GiveCoins(this Game g, int coins) => g.Call("PriveLio.Wallet", "Gain", "gamecoin", coins, null);
     public static int UsedCoins(this Game g) => g.Root.userdata.record.usedCoinCount;
     public static int PrefInt(this Game g, string key) => g.Call("UnityEngine.PlayerPrefs", "GetInt", key, 0);
@@ -114,7 +104,7 @@ public class MenuTests
         Assert.Equal(DateTime.Today.Day, (int)day.num);
         Assert.Same(g.Root.dailyPackages[(DateTime.Today.Month + 3) % 12], g.Root.currentPackage);
 
-        shown = g.ClearByHints();
+        shown = g.Solve() + g.Do("show");
         Assert.Equal("DailyClearPopup", g.Popup);
         Assert.Contains($"txt_clear \"Day {DateTime.Today.Day} cleared!\"", shown);
         Assert.Contains("medal[medal_gold]", shown);
@@ -142,7 +132,7 @@ public class MenuTests
         Assert.Contains($"coincount \"{before + 20}\"", shown);
 
         g.Do("tap OnClickClose", "wait 1", "tap OnClickPlay", "wait 2");
-        g.ClearByHints();
+        g.Solve();
         before = g.Coins;
         g.Do("tap OnClickWatchVideo", "wait 1");
         Assert.Equal("RewardPopup", g.Popup);
@@ -180,13 +170,13 @@ public class MenuTests
         var shown = g.Do("show", "tap OnClickAchievement", "wait 2", "show");
         Assert.Contains("achieveCnt \"0/63\"", shown);
         g.Do("tap OnClickClose", "wait 1", "tap OnClickPlay", "wait 2");
-        g.ClearByHints();
+        g.Solve();
         Assert.Equal("LevelClearPopup", g.Popup);
         Assert.Equal(5, g.Coins);
         Assert.True(g.Root.userdata.record.ClearAvocado1Level);
 
         g.Do("tap OnClickRetry", "wait 2");                            // clear it again
-        g.ClearByHints();
+        g.Solve();
         Assert.Equal("LevelClearPopup", g.Popup);
         Assert.Equal(5, g.Coins);
 
@@ -262,7 +252,7 @@ public class MenuTests
     {
         var g = new Game();
         g.Do("tap OnClickPlay", "wait 2");
-        g.ClearByHints();
+        g.Solve();
         g.GiveCoins(40);
         g = g.Restart();
         Assert.Equal(45, g.Coins);

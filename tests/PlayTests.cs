@@ -79,7 +79,7 @@ public class PlayTests
     public void AHintCostsTwentyCoinsResetsTheBoardAndForcesItsStep()
     {
         var g = new Game();
-        g.Call("PriveLio.Wallet", "Gain", "gamecoin", 30, null);
+        g.GiveCoins(30);
         g.Open(0, 9);
         var start = Play.Rows(g.Do("show"));
         g.Do("swipe 3 6 right", "wait 2");

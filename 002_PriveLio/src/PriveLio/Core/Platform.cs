@@ -16,13 +16,12 @@ namespace PriveLio
             "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE", "IS", "LI", "NO", "GB" };
 
         /// <summary>
-        /// Boot hook, called from Director.Awake on every boot: session profile, wallet counts, quests,
+        /// Boot hook, called from Director.Awake on every boot: session profile, quests,
         /// and the push route to ControlCenter.
         /// </summary>
         public static void Init()
         {
             Profile.Init();
-            Wallet.Load();
             Quest.QuestManager.Init();
             ControlCenter.Init();
         }

@@ -29,7 +29,7 @@ namespace PriveLio
             return "Wallet." + id;
         }
 
-        internal static void Load()
+        static void Load()
         {
             items = new Dictionary<string, InventoryItem>();
             foreach (string id in itemIds)

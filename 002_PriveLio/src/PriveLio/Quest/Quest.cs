@@ -76,8 +76,6 @@ namespace PriveLio.Quest
 
         internal static void Init()
         {
-            StopTracking();
-
             quests = typeof(Quest).Assembly.GetTypes()
                 .Where(t => !t.IsAbstract && t.IsSubclassOf(typeof(Quest)))
                 .Select(t => (Quest)Activator.CreateInstance(t))
@@ -98,16 +96,6 @@ namespace PriveLio.Quest
                 }
             }
             Debugger.Log("QuestManager.Init quests:" + quests.Count + " rewarded:" + RewardedCount);
-        }
-
-        static void StopTracking()
-        {
-            foreach (Quest quest in quests)
-            {
-                if (quest.state == STATE.TRACKING || quest.state == STATE.ACHIEVED)
-                    quest.EndTracking();
-            }
-            quests = new List<Quest>();
         }
 
         internal static void OnStateChanged(Quest quest, STATE prev)
