@@ -73,6 +73,7 @@ public class MenuTests
         g.GiveCoins(100);
         var shown = g.Do("tap OnClickClassic", "wait 2", "tap OnClickPackage package#2", "wait 1", "show");
         Assert.Equal("PackageLockPopup", g.Popup);
+        Assert.Contains("packName \"Blackberry\"", shown);
         Assert.Contains("packPrice \"100\"", shown);
 
         shown = g.Do("tap OnClickBuy", "wait 2", "show");
@@ -185,6 +186,20 @@ public class MenuTests
         Assert.Equal("AchievementPopup", g.Popup);
         Assert.Contains("achieveCnt \"1/63\"", shown);
         Assert.Contains("\"Welcome\"", shown);
+        Assert.Empty(g.Errors);
+    }
+
+    [Fact]
+    public void RateAndFeedbackPayTheirQuestsOnce()
+    {
+        var g = new Game();
+        g.Do("tap OnClickRate", "tap OnClickFeedback", "wait 1", "tap OnClickRate", "tap OnClickFeedback", "wait 1");
+        Assert.Equal(5 + 5, g.Coins);
+        g = g.Restart();
+        Assert.True(g.Root.userdata.record.RateGame && g.Root.userdata.record.isSendFeedback);
+        g.Do("tap OnClickRate", "tap OnClickFeedback", "wait 1");
+        Assert.Equal(10, g.Coins);
+        Assert.Contains("achieveCnt \"2/63\"", g.Do("tap OnClickAchievement", "wait 2", "show"));
         Assert.Empty(g.Errors);
     }
 

@@ -154,6 +154,13 @@ public class PlayTests
         Assert.Equal("PackageScene", g.Scene);
         Assert.Equal(coins + 10, g.Coins);
         Assert.Empty(g.Errors);
+
+        g = new Game();                                         // in Expert: the next Expert package
+        g.Open(0, 20, expert: true);
+        g.Solve();
+        Assert.True(g.Root.ExpertPackages[1].levels[0].record.opened);
+        Assert.False(g.Root.packages[1].levels[0].record.opened);
+        Assert.Empty(g.Errors);
     }
 
     [Fact]

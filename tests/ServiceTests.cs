@@ -33,12 +33,27 @@ public class ServiceTests
         log = g.Do("tap OnClickPause", "wait 1", "tap OnClickStage", "wait 2");   // LevelScene again within 30 s of the last ad
         Assert.Equal("LevelScene", g.Scene);
         Assert.DoesNotContain("Interstitial.Show", log);
+        g.Do("tap OnClick level1", "wait 2");
+        g.Solve();
+        log = g.Do("wait 30", "tap OnClickNext", "wait 4");   // leaving LevelClearPopup is a zone too
+        Assert.Contains("impression_v3 v1:chance v2:LevelClearPopup", log);
+        Assert.Equal(2, (int)g.Get("PriveLio.Context", "AdManager").ImpressionCount);
         Assert.Empty(g.Errors);
 
         g = g.Restart();   // later runs skip 30 s
         Assert.DoesNotContain("Interstitial.Show", g.Do("wait 20", "tap OnClickClassic", "wait 2", "tap OnClickPackage package#1", "wait 2"));
         Assert.Contains("Interstitial.Show", g.Do("wait 10", "tap OnClick level1", "wait 2"));
         Assert.Equal("PlayScene", g.Scene);
+        Assert.Empty(g.Errors);
+    }
+
+    [Fact]
+    public void AStageLeftRunningAtQuitIsReportedAfterARestart()
+    {
+        var g = new Game();
+        g.Do("tap OnClickPlay", "wait 3");
+        g = g.Restart();
+        Assert.Matches(@"clearinfo v1:-1 v2:[\d.]+ v3:1_1 v4:-1", g.Do("tap OnClickPlay", "wait 3"));
         Assert.Empty(g.Errors);
     }
 

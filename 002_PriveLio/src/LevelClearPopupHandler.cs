@@ -139,14 +139,15 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
             }
             else
             { 
+                var packs = DataContainer<Root>.Data.currentGameMode == (int)CommonData.GAME_MODE.CLASSIC ? DataContainer<Root>.Data.packages : DataContainer<Root>.Data.ExpertPackages;
                 //만약 현재 팩의 인덱스가 마지막 팩이 아니면 다음 팩을 오픈
-                if (DataContainer<Root>.Data.currentPackage.index != DataContainer<Root>.Data.packages.Length - 1)
+                if (DataContainer<Root>.Data.currentPackage.index != packs.Length - 1)
                 {
-                    DataContainer<Root>.Data.packages[DataContainer<Root>.Data.currentPackage.index+1].record.opened = true;
-                    DataContainer<Root>.Data.packages[DataContainer<Root>.Data.currentPackage.index+1].SaveContext();
+                    packs[DataContainer<Root>.Data.currentPackage.index+1].record.opened = true;
+                    packs[DataContainer<Root>.Data.currentPackage.index+1].SaveContext();
                     
-                    DataContainer<Root>.Data.packages[DataContainer<Root>.Data.currentPackage.index+1].levels[0].record.opened = true;
-                    DataContainer<Root>.Data.packages[DataContainer<Root>.Data.currentPackage.index+1].levels[0].SaveContext();
+                    packs[DataContainer<Root>.Data.currentPackage.index+1].levels[0].record.opened = true;
+                    packs[DataContainer<Root>.Data.currentPackage.index+1].levels[0].SaveContext();
                 }
             }
 

@@ -214,12 +214,18 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     {
         BMSoundHelper.Play("4_btn click");
         SeltaVex.Share.SendFeedback();
+        DataContainer<Root>.Data.userdata.record.isSendFeedback = true;
+        DataContainer<Root>.Data.userdata.SaveContext();
+        if (onFeedback != null) onFeedback();
     }
 
     public void OnClickRate()
     {
         BMSoundHelper.Play("4_btn click");
         PriveLio.Store.UncleBill.OpenStore(null, true);
+        DataContainer<Root>.Data.userdata.record.RateGame = true;
+        DataContainer<Root>.Data.userdata.SaveContext();
+        if (onRate != null) onRate();
     }
 
     public void OnClickAchievement()

@@ -38,11 +38,11 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		
 		if (Data.Root.Data.currentGameMode == 0)
 		{
-			packName.text = Data.Root.Data.packages[packNum-1].name;
+			packName.text = Data.Root.Data.packages[packNum].name;
 		}
 		else
 		{
-			packName.text = Data.Root.Data.ExpertPackages[packNum-1].name;
+			packName.text = Data.Root.Data.ExpertPackages[packNum].name;
 		}
 		packPrice.text = string.Format("{0}", 100);
 	}

@@ -94,6 +94,7 @@ namespace PriveLio
         const string kDay = "Profile.Day";
         const string kDailyTime = "Profile.DailySessionTime";
         const string kDailyCount = "Profile.DailySessionCount";
+        const string kLastStageName = "Profile.LastStageName";
 
         static float mark;
 
@@ -168,7 +169,7 @@ namespace PriveLio
 
         public static int FPS { get { return Time.smoothDeltaTime > 0f ? Mathf.RoundToInt(1f / Time.smoothDeltaTime) : 0; } }
 
-        public static string LastStageName { get; set; } = string.Empty;
+        public static string LastStageName { get { return PlayerPrefs.GetString(kLastStageName); } set { PlayerPrefs.SetString(kLastStageName, value); } }
 
         public static string UUID { get { return Persisted(kUUID, () => Guid.NewGuid().ToString()); } }
 

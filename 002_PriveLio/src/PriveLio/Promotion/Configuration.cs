@@ -5,8 +5,8 @@ namespace PriveLio.Promotion
     /// <summary>
     /// The ad setup of this game, kept as code. One AdMob unit per ad type (the keys are placeholders of
     /// this project, in AdMob's format; put the real unit ids here), no Vungle placements, and an
-    /// interstitial on entering PlayScene or LevelScene when 30 s have passed since the last
-    /// full-screen ad.
+    /// interstitial on entering PlayScene or LevelScene, or on leaving LevelClearPopup, when 30 s have
+    /// passed since the last full-screen ad.
     /// </summary>
     public class Configuration
     {
@@ -21,6 +21,7 @@ namespace PriveLio.Promotion
             config.Add(AdManager.AdType.VIDEO, "ca-app-pub-0000000000000000/1000000003");
             config.zones.Add(new InterstitialZone { zone = "PlayScene", isEnter = true, Interval = 30f });
             config.zones.Add(new InterstitialZone { zone = "LevelScene", isEnter = true, Interval = 30f });
+            config.zones.Add(new InterstitialZone { zone = "LevelClearPopup", isEnter = false, Interval = 30f });
             return config;
         }
 
