@@ -4,7 +4,9 @@
  *   tap <method> [<object>] [<args>]   press the button sending <method> (top popup, else current scene, else the named
  *                                      object); with args, call the method as the inspector does (tap LoadLevel conditions 3)
  *   swipe <x> <y> [up|right|down|left] drag board tile x,y 30 px that way (no direction: touch and release)
+ *   rclick <x> <y>                     right-click board tile x,y (the editor erases it)
  *   key <KeyCode>                      press and release a key (Escape is the back key)
+ *   answer <yes|no>                    press ok or cancel on the pending system alert
  *   set <object> <field> <value>       set a field as the inspector does
  *   open <scene|popup>                 change scene, show a popup or overlay (the editor scene, lock popups and overlay no game path opens)
  *   wait <seconds> | show | quit
@@ -65,11 +67,13 @@ public static class GameHost
         {
             case "tap": Tap(a[1], a.Length > 2 ? a[2] : null, a.Skip(3).ToArray()); Engine.Step(); break;
             case "swipe": Swipe(int.Parse(a[1]), int.Parse(a[2]), a.Length > 3 ? a[3] : null); break;
+            case "rclick": Swipe(int.Parse(a[1]), int.Parse(a[2]), null, 1); break;
             case "key":
                 var key = Enum.Parse<KeyCode>(a[1], true);
                 Input.SetKey(key, true); Input.SetKey(key, false);
                 Engine.Step(2);
                 break;
+            case "answer": PriveLio.Platform.AnswerAlert(a[1] == "yes"); Engine.Step(); break;
             case "set": Set(Find(a[1]), a[2], string.Join(" ", a.Skip(3))); Engine.Step(); break;
             case "open":
                 var screen = GameBuilder.Screen(a[1]);
@@ -125,7 +129,7 @@ public static class GameHost
     }
 
     // Press on the tile's screen position, drag 30 px over two frames, release: InputController and the raycast do the rest.
-    static void Swipe(int x, int y, string direction)
+    static void Swipe(int x, int y, string direction, int button = 0)
     {
         var scene = Scene.CurrentScene();
         var board = scene.GetComponentInChildren<Board>();
@@ -136,10 +140,10 @@ public static class GameHost
         p.z = 0;
         var d = 30 * (direction == "up" ? Vector3.up : direction == "down" ? Vector3.down : direction == "left" ? Vector3.left
             : direction == "right" ? Vector3.right : Vector3.zero);
-        Input.SetMouse(p, true); Engine.Step();
-        Input.SetMouse(p + d * 0.5f, true); Engine.Step();
-        Input.SetMouse(p + d, true); Engine.Step();
-        Input.SetMouse(p + d, false); Engine.Step();
+        Input.SetMouse(p, true, button); Engine.Step();
+        Input.SetMouse(p + d * 0.5f, true, button); Engine.Step();
+        Input.SetMouse(p + d, true, button); Engine.Step();
+        Input.SetMouse(p + d, false, button); Engine.Step();
     }
 
     static void Set(GameObject go, string field, string value)

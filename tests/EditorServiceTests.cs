@@ -86,8 +86,10 @@ public class EditorServiceTests : IDisposable
         ThreeLevels();
         g.Do("tap ChangeLevel conditions 1 2");
         Assert.Equal("021", Tops());
+        Assert.Equal("|. . B . . . . |", Board()[0]);   // the changed level
         g.Do("tap CopyLevel conditions 2 0");   // the third gets a copy of the first
         Assert.Equal("020", Tops());
+        Assert.Equal("|R . . . . . . |", Board()[0]);
         Assert.Equal("123", Nums());
         g.Do("tap DeleteLevel conditions 0");
         Assert.Equal("20", Tops());
@@ -108,7 +110,7 @@ public class EditorServiceTests : IDisposable
         Assert.Equal(new[] { "Fresh", "Second" }, packages.Select(p => (string)p["name"]));
         Assert.Equal(new[] { "Fresh", "Second" }, packages.Select(p => (string)p["key"]));
         Assert.Equal(new[] { 0, 1 }, packages.Select(p => (int)p["index"]));
-        var level = File("Fresh_package") is JsonArray a ? a.Single() : File("Fresh_package");
+        var level = File("Fresh_package").AsArray().Single();
         Assert.Equal(1, (int)level["moveCnt"]);
         Assert.All(level["map"].AsArray().SelectMany(r => r.AsArray()), v => Assert.Equal(0, (int)v));   // New package starts empty
         Assert.All(Board(), row => Assert.Equal("|. . . . . . . |", row));
@@ -122,6 +124,8 @@ public class EditorServiceTests : IDisposable
         g.Do("set conditions porting Src_3,Nope_1,Src_1", "set conditions portingPackage Dst", "tap Porting conditions");
         Assert.Equal("20", Tops("Dst"));
         Assert.Equal("12", Nums("Dst"));
+        g.Do("set conditions packageName Dst", "tap LoadLevel conditions 1");   // the named package, not the last one written
+        Assert.Equal("|. . B . . . . |", Board()[0]);
         Assert.Contains(g.Errors, e => e.Contains("Nope_package"));   // a missing package is reported and left out
     }
 
@@ -134,8 +138,19 @@ public class EditorServiceTests : IDisposable
         Assert.Equal("|. . . B . B B |", Board()[6]);
         Assert.Equal(new[] { 0, 0, 0, 1, 0, 1, 1 }, Levels().Single()["map"][6].AsArray().Select(v => (int)v));   // saved first
         Assert.Equal(1, (int)g.Root.currentLevel.hint[0].hintType);
+        Assert.Equal(1, (int)g.Root.currentLevel.num);
         g.Do("swipe 3 6 right", "wait 4");
         Assert.Equal("LevelClearPopup", g.Popup);
+        Assert.Empty(g.Errors);
+    }
+
+    [Fact]
+    public void BackKeyLeavesOnlyWhenTheAlertIsAnsweredYes()
+    {
+        g.Do("key Escape", "answer no", "wait 1");
+        Assert.Equal("EditScene", g.Scene);
+        g.Do("key Escape", "answer yes", "wait 1");
+        Assert.Equal("MainScene", g.Scene);
         Assert.Empty(g.Errors);
     }
 }

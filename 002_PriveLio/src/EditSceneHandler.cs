@@ -89,7 +89,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         editPackage.levels = p;
 
         for (int i = 0; i < editPackage.levels.Length; i++) {
-            editPackage.levels[i].num = i;
+            editPackage.levels[i].num = i + 1;
         }
 
         conditions.levelLength = editPackage.levels.Length;
@@ -134,7 +134,8 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     }
 
     void OnLevelLoad(int index) {
-        if (editPackage == null || index - 1 >= editPackage.levels.Length) {
+        LoadPackage(conditions.packageName);
+        if (index < 1 || index - 1 >= editPackage.levels.Length) {
             return;
         }
 
@@ -160,7 +161,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         ChangeLevel(index, index2);
         LoadPackage(conditions.packageName);
 
-        level = editPackage.levels[index - 1];
+        level = editPackage.levels[index];
 
         LoadLevel();
     }
@@ -221,7 +222,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     void OnCopyLevel(int index, int index2) {
         CopyLevel(index, index2);
         LoadPackage(conditions.packageName);
-        level = editPackage.levels[index - 1];
+        level = editPackage.levels[index];
 
         LoadLevel();
     }
@@ -396,7 +397,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         Init();
         Level saveLevel = GetLevel();
 
-        string str = JsonFx.Json.JsonWriter.Serialize(saveLevel);
+        string str = JsonFx.Json.JsonWriter.Serialize(new Level[] { saveLevel });
 
         string _postfix = string.Empty;
         if (!string.IsNullOrEmpty(DataContainer<Root>.GetPostfix())) {

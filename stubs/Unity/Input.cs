@@ -8,19 +8,20 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly Queue<(Vector3 pos, bool pressed)> s_mouseQueue = new Queue<(Vector3, bool)>();
+        static readonly Queue<(Vector3 pos, bool pressed, int button)> s_mouseQueue = new Queue<(Vector3, bool, int)>();
         static readonly Dictionary<KeyCode, Queue<bool>> s_keyQueue = new Dictionary<KeyCode, Queue<bool>>();
         static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
         static bool s_held, s_down, s_up;
+        static int s_button;
         static Vector3 s_mouse;
 
         // ---- host side ----
-        /// <summary>Moves the pointer (screen pixels, origin bottom-left) and sets the left button.</summary>
-        public static void SetMouse(Vector3 screenPos, bool pressed)
+        /// <summary>Moves the pointer (screen pixels, origin bottom-left) and sets the left (0) or right (1) button.</summary>
+        public static void SetMouse(Vector3 screenPos, bool pressed, int button = 0)
         {
             bool last = s_mouseQueue.Count > 0 ? s_mouseQueue.Last().pressed : s_held;
             if (s_mouseQueue.Count == 0 && last == pressed) s_mouse = screenPos;
-            else s_mouseQueue.Enqueue((screenPos, pressed));
+            else s_mouseQueue.Enqueue((screenPos, pressed, button));
         }
         public static void SetKey(KeyCode key, bool pressed)
         {
@@ -33,8 +34,9 @@ namespace UnityEngine
             s_down = s_up = false;
             if (s_mouseQueue.Count > 0)
             {
-                var (pos, pressed) = s_mouseQueue.Dequeue();
+                var (pos, pressed, button) = s_mouseQueue.Dequeue();
                 s_mouse = pos;
+                s_button = button;
                 if (pressed && !s_held) s_down = true;
                 if (!pressed && s_held) s_up = true;
                 s_held = pressed;
@@ -49,11 +51,11 @@ namespace UnityEngine
             }
         }
 
-        // ---- game side: only the left button (0) is ever pressed ----
+        // ---- game side: one button (the last one the host set) at a time ----
         public static Vector3 mousePosition => s_mouse;
-        public static bool GetMouseButton(int button) => button == 0 && s_held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
+        public static bool GetMouseButton(int button) => button == s_button && s_held;
+        public static bool GetMouseButtonDown(int button) => button == s_button && s_down;
+        public static bool GetMouseButtonUp(int button) => button == s_button && s_up;
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_keysUp.Contains(key);
         public static bool multiTouchEnabled { get; set; } = true;

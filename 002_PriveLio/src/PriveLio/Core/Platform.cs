@@ -69,14 +69,24 @@ namespace PriveLio
             Debugger.Log("Platform.SetRecoverPoint : " + tag);
         }
 
+        static Action<bool> alertResult;
+
         /// <summary>
-        /// A native yes/no dialog. There is no dialog UI here and nobody can press the ok button, so the
-        /// alert is printed and answered with the cancel button (false).
+        /// A native yes/no dialog. There is no dialog UI here, so the alert is printed and its callback waits
+        /// for AnswerAlert (the start program's typed answer).
         /// </summary>
         public static void SystemAlert(string title, string message, string ok, string cancel, Action<bool> onResult)
         {
-            Debugger.Log("Platform.SystemAlert [" + title + "] " + message + " (" + ok + " / " + cancel + ") -> " + cancel);
-            SafeCallback(onResult, false);
+            Debugger.Log("Platform.SystemAlert [" + title + "] " + message + " (" + ok + " / " + cancel + ")");
+            alertResult = onResult;
+        }
+
+        /// <summary>The press on the pending alert's ok (true) or cancel (false) button.</summary>
+        public static void AnswerAlert(bool isOk)
+        {
+            Action<bool> onResult = alertResult;
+            alertResult = null;
+            SafeCallback(onResult, isOk);
         }
     }
 
