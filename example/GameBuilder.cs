@@ -2,8 +2,9 @@
  * Does the Unity editor's part: builds in code what the game's scene file and prefabs held (they are gone).
  * Each screen is a child of the "GameScene", "PopupWnd" or "UIOverlay" root, named as the code calls it, with its
  * handler, a "cam" (Camera + tk2dCamera) and a "curtain" (BoxCollider). Serialized fields get blank placeholders
- * (a child named after the field holding a component of the field's type); buttons are tk2dUIItems that send the
- * handler's OnClick* method by name. No art: sprites and texts are blank until the code sets them.
+ * (a child named after the field holding a component of the field's type, under the group its handler shows and hides
+ * it with); buttons are tk2dUIItems that send the handler's OnClick* method by name. No art: sprites and texts are
+ * blank until the code sets them.
  */
 using System;
 using System.Collections.Generic;
@@ -29,13 +30,18 @@ public static class GameBuilder
     // Coin packs of the store popup, one StoreItem each (their ids were inspector values; UncleBill's catalogue).
     static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
 
-    // Designer values: array lengths as the code indexes them, toggles wired to their handler method, abstract field types' stand-ins,
-    // the design resolution.
+    // Designer values: array lengths as the code indexes them, toggles wired to their handler method, the groups a handler
+    // shows and hides with the fields placed in them, abstract field types' stand-ins, the design resolution.
     static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int> {
         { "stars", 3 }, { "items", CommonData.DAILY_COUNT }, { "storeItems", StoreIds.Length },
         { "materials", Enum.GetValues(typeof(BLOCKCOLOR)).Cast<int>().Max() + 1 } };
     static readonly Dictionary<string, string> Toggles = new Dictionary<string, string> {
         { "bgmButton", "OnClickSettingBGM" }, { "sfxButton", "OnClickSettingSfx" }, { "notiButton", "OnClickSettingNoti" } };
+    static readonly Dictionary<string, string[]> Groups = new Dictionary<string, string[]> {
+        { "opened", new[] { "openSprite", "episodeNameOpen", "earn", "total", "openLevelText" } }, { "locked", new[] { "episodeNameClose", "need" } },
+        { "closed", new[] { "closeLevelText" } }, { "txt_reward", new[] { "txt_coin", "fromCoin" } }, { "coinbar", new[] { "totalCoin", "toCoin" } },
+        { "coinbar_store", new[] { "coincount_store" } }, { "coinbar_level", new[] { "coincount_level" } }, { "adBar", new[] { "rewardText" } },
+        { "off", new[] { "rewardText" } } };
     static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type> {
         { typeof(tk2dBaseSprite), typeof(tk2dSprite) }, { typeof(Renderer), typeof(MeshRenderer) }, { typeof(Collider), typeof(BoxCollider) } };
     const int NativeWidth = 640, NativeHeight = 1136, PixelsPerMeter = 64;
@@ -49,6 +55,7 @@ public static class GameBuilder
         { typeof(EditCtrl), c => Add(c.gameObject, typeof(InputController)) },
         { typeof(EditSceneHandler), c => {   // the palette tile and the one the board paints with are one object
             var e = (EditSceneHandler)c; UnityEngine.Object.DestroyImmediate(e.editCtrl.currentBlock.gameObject); e.editCtrl.currentBlock = e.currentBlock; } },
+        { typeof(OptionPopupHandler), c => Button(((OptionPopupHandler)c).btn_GDPR, c.gameObject, "OnClickGDPR") },
         { typeof(StorePopupHandler), c => {
             var items = ((StorePopupHandler)c).storeItems;
             for (int i = 0; i < items.Length; i++) { items[i].iap = StoreIds[i]; Button(Child(items[i].transform, "btn"), c.gameObject, "OnClickCoin"); } } },
@@ -128,7 +135,9 @@ public static class GameBuilder
                 }
                 else if (IsObject(ft) && f.GetValue(c) as UnityEngine.Object == null)
                 {
-                    var v = Placeholder(c.transform, f.Name, ft);
+                    var group = Groups.FirstOrDefault(g => g.Value.Contains(f.Name)
+                        && t.GetField(g.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null).Key;
+                    var v = Placeholder(group == null ? c.transform : c.transform.Find(group) ?? Child(c.transform, group).transform, f.Name, ft);
                     f.SetValue(c, v);
                     if (Toggles.TryGetValue(f.Name, out var method)) Button(((Component)v).gameObject, c.gameObject, method);
                 }

@@ -7,8 +7,10 @@
  *   key <KeyCode>                      press and release a key (Escape is the back key)
  *   set <object> <field> <value>       set a field as the inspector does
  *   open <scene|popup>                 change scene, show a popup or overlay (the editor scene, lock popups and overlay no game path opens)
+ *   push <item> <amount>               deliver a push data message {title, desc, item, amount} as the push server would
  *   wait <seconds> | show | quit
- * An object is named as in the hierarchy; name#n picks the n-th active one of that name (DayItem#5 is day 5).
+ * An object is named as in the hierarchy; name#n picks the n-th active one of that name in screen order, top to bottom,
+ * then left to right (DayItem#5 is day 5).
  */
 using System;
 using System.Collections.Generic;
@@ -81,6 +83,11 @@ public static class GameHost
                     Scene.ChangeTo(a[1]);
                 }
                 else Scene.QueuePopup(a[1]);
+                Engine.Step();
+                break;
+            case "push":
+                Firebase.Messaging.FirebaseMessaging.Deliver(new Dictionary<string, string> {
+                    { "title", "Gift" }, { "desc", a[2] + " " + a[1] }, { "item", a[1] }, { "amount", a[2] } });
                 Engine.Step();
                 break;
             case "wait": Engine.Run(float.Parse(a[1], CultureInfo.InvariantCulture)); break;
@@ -156,7 +163,7 @@ public static class GameHost
     static object Parse(string s, Type t)
         => t == typeof(string) ? s : t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 
-    /// <summary>An active object by name (a pooled copy's "(Clone)" may be left out; name#n: the n-th), looked up in the top popup, the current scene, then everywhere.</summary>
+    /// <summary>An active object by name (a pooled copy's "(Clone)" may be left out; name#n: the n-th on screen), looked up in the top popup, the current scene, then everywhere.</summary>
     public static GameObject Find(string spec)
     {
         var parts = spec.Split('#');
@@ -165,7 +172,7 @@ public static class GameHost
             .Select(s => s.GetComponentsInChildren<Transform>()).Append(UnityEngine.Object.FindObjectsOfType<Transform>());
         foreach (var scope in scopes)
         {
-            var hits = scope.Where(t => t.name == parts[0] || t.name == parts[0] + "(Clone)").ToList();
+            var hits = OnScreen(scope.Where(t => t.name == parts[0] || t.name == parts[0] + "(Clone)"), t => t).ToList();
             if (hits.Count >= n) return hits[n - 1].gameObject;
         }
         return null;
@@ -185,7 +192,7 @@ public static class GameHost
         if (popup != null) Describe(popup);
     }
 
-    // One line per top-level object (or pooled item): its visible texts "..." and sprites [name].
+    // One line per top-level object (or pooled item, these in screen order): its visible texts "..." and sprites [name].
     static void Describe(GameObject screen)
     {
         Console.WriteLine("[" + screen.name + "]");
@@ -200,12 +207,19 @@ public static class GameHost
             if (g.key == null) groups.Add(g = (key, new List<(Transform, string)>()));
             g.items.Add((t, token));
         }
+        var pooled = Enumerable.Range(0, groups.Count).Where(i => groups[i].key.GetComponent<BMRecycler>() != null).ToList();
+        var sorted = OnScreen(pooled.Select(i => groups[i]), g => g.key).ToList();
+        for (int i = 0; i < pooled.Count; i++) groups[pooled[i]] = sorted[i];
         foreach (var (key, items) in groups)
             Console.WriteLine("  " + (items.Count == 1 && items[0].t == key ? items[0].token : key.name.Replace("(Clone)", "") + ": " + string.Join(" ", items.Select(i => i.token))));
         var buttons = screen.GetComponentsInChildren<tk2dUIItem>().Where(i => i.sendMessageTarget == screen)
             .Select(i => i.SendMessageOnClickMethodName + (i.transform.parent == screen.transform ? "" : " " + i.transform.parent.name));
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
     }
+
+    // Screen order: top to bottom, then left to right.
+    static IEnumerable<T> OnScreen<T>(IEnumerable<T> items, Func<T, Transform> transform)
+        => items.OrderByDescending(i => transform(i).position.y).ThenBy(i => transform(i).position.x);
 
     static string Token(Transform t)
     {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Xunit;
 
 /// <summary>Coins given as a test's setup, and the saved state the menu and economy tests read.</summary>
@@ -212,9 +211,7 @@ public class MenuTests
     public void PushedCoinGiftIsPaid()
     {
         var g = new Game();
-        g.Call("Firebase.Messaging.FirebaseMessaging", "Deliver",
-            new Dictionary<string, string> { { "title", "Gift" }, { "desc", "Coins for you" }, { "item", "gamecoin" }, { "amount", "30" } });
-        var shown = g.Do("wait 1", "show");
+        var shown = g.Do("push gamecoin 30", "wait 1", "show");
         Assert.Equal("RewardPopup", g.Popup);
         Assert.Contains("txt_coins \"+30\"", shown);
         Assert.Equal(30, g.Coins);
