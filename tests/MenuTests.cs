@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Loader;
 using Xunit;
 
 /// <summary>Coins given as a test's setup, and the saved state the menu and economy tests read.</summary>
@@ -160,6 +161,42 @@ public class MenuTests
         Assert.Contains("OnClickRemoveads", g.Do("show"));            // still offered
         g.Do("tap OnClickClose", "wait 1");
         Assert.Null(g.Popup);
+        Assert.Empty(g.Errors);
+    }
+
+    /// <summary>A store that reports every purchase paid, with an order id of its own; only this test sets it, in the game's load context.</summary>
+    public class PaidBilling : Billing.IBillingService
+    {
+        int orders;
+        public void Purchase(string productId, Action<bool, string> onDone) => onDone(true, "order" + ++orders);
+        public void RestorePurchases(Action<bool, string[]> onDone) => onDone(false, new string[0]);
+    }
+
+    [Fact]
+    public void PaidStoreGrantsThePackAndAdfreeStopsTheAdsAndEachPurchaseIsValidated()
+    {
+        var g = new Game();
+        var tests = AssemblyLoadContext.GetLoadContext(g.Type("GameHost").Assembly).LoadFromAssemblyName(typeof(PaidBilling).Assembly.GetName());
+        g.Type("Billing.BillingService").GetProperty("Current").SetValue(null, Activator.CreateInstance(tests.GetType(typeof(PaidBilling).FullName)));
+        g.Do("tap OnClickShop", "wait 1");
+        int coins = g.Coins;
+        var said = g.Do("tap OnClickCoin storeItems1", "wait 1");
+        Assert.Equal(coins + 1000, g.Coins);
+        Assert.Contains($"coincount \"{coins + 1000:#,###}\"", g.Do("show"));
+        Assert.False((bool)g.Get("PriveLio.Store.UncleBill", "IsRich"));
+
+        said += g.Do("tap OnClickRemoveads", "wait 1");
+        Assert.True((bool)g.Get("PriveLio.Store.UncleBill", "IsRich"));
+        var ads = g.Get("PriveLio.Context", "AdManager");
+        Assert.False(ads.Running);
+        Assert.False(ads.BannerInst.IsVisible);
+        Assert.Equal(2, said.Split("UncleBill.Buy.Validation").Length - 1);
+        Assert.Contains("UncleBill.Buy.ValidationGoogle v1:gamecoin_1000 v2:order1 v3:success", said);
+        Assert.Contains("UncleBill.Buy.ValidationGoogle v1:adfree v2:order2 v3:success", said);
+
+        said = g.Do("tap OnClickClose", "wait 160", "tap OnClickClassic", "wait 2", "tap OnClickPackage package#1", "wait 2", "tap OnClick level1", "wait 2");
+        Assert.Equal("PlayScene", g.Scene);
+        Assert.DoesNotContain("Interstitial.Show", said);
         Assert.Empty(g.Errors);
     }
 

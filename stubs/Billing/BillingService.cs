@@ -9,8 +9,8 @@ namespace Billing
 {
     public interface IBillingService
     {
-        /// <summary>Buys one product; onDone(true) only when the store reports it paid.</summary>
-        void Purchase(string productId, Action<bool> onDone);
+        /// <summary>Buys one product; onDone(true, the store's order id) only when the store reports it paid, else (false, null).</summary>
+        void Purchase(string productId, Action<bool, string> onDone);
 
         /// <summary>Asks the store for the products the user owns: onDone(ok, productIds).</summary>
         void RestorePurchases(Action<bool, string[]> onDone);
@@ -23,10 +23,10 @@ namespace Billing
 
     public sealed class UnpaidBillingService : IBillingService
     {
-        public void Purchase(string productId, Action<bool> onDone)
+        public void Purchase(string productId, Action<bool, string> onDone)
         {
             Console.WriteLine("[Billing] purchase " + productId + " : not paid (no store)");
-            onDone(false);
+            onDone(false, null);
         }
 
         public void RestorePurchases(Action<bool, string[]> onDone)

@@ -71,16 +71,22 @@ namespace PriveLio
 
     /// <summary>
     /// Buys through the billing service (Billing.BillingService.Current) and grants the rewards into the
-    /// Wallet only when the store reports the product paid; then answers onDone.
+    /// Wallet only when the store reports the product paid, and has AppsFlyer validate that purchase's receipt
+    /// (AppsFlyerTrackerCallbacks logs the result); then answers onDone.
     /// </summary>
     public static class StoreService
     {
         public static void ProcessBuyItem(ShopItem item, Action<bool> onDone)
         {
-            Billing.BillingService.Current.Purchase(item.productId, (paid) =>
+            Billing.BillingService.Current.Purchase(item.productId, (paid, orderId) =>
             {
                 if (paid)
+                {
                     Grant(item);
+                    AppsFlyerTrackerCallbacks.PurchaseItem = item.productId;
+                    AppsFlyerTrackerCallbacks.PurchaseID = orderId;
+                    AppsFlyer.validateReceipt(item.productId, orderId);
+                }
                 Platform.SafeCallback(onDone, paid);
             });
         }
