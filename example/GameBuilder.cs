@@ -30,13 +30,14 @@ public static class GameBuilder
     // Coin packs of the store popup, one StoreItem each (their ids were inspector values; UncleBill's catalogue).
     static readonly string[] StoreIds = { "gamecoin_300", "gamecoin_1000", "gamecoin_3000", "gamecoin_7000" };
 
-    // Designer values: array lengths as the code indexes them, toggles wired to their handler method, the groups a handler
+    // Designer values: array lengths as the code indexes them, toggles and arrows wired to their handler method, the groups a handler
     // shows and hides with the fields placed in them, abstract field types' stand-ins, the design resolution.
     static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int> {
         { "stars", 3 }, { "items", CommonData.DAILY_COUNT }, { "storeItems", StoreIds.Length },
         { "materials", Enum.GetValues(typeof(BLOCKCOLOR)).Cast<int>().Max() + 1 } };
     static readonly Dictionary<string, string> Toggles = new Dictionary<string, string> {
-        { "bgmButton", "OnClickSettingBGM" }, { "sfxButton", "OnClickSettingSfx" }, { "notiButton", "OnClickSettingNoti" } };
+        { "bgmButton", "OnClickSettingBGM" }, { "sfxButton", "OnClickSettingSfx" }, { "notiButton", "OnClickSettingNoti" },
+        { "rightBtn", "OnClickRight" }, { "leftBtn", "OnClickLeft" } };
     static readonly Dictionary<string, string[]> Groups = new Dictionary<string, string[]> {
         { "opened", new[] { "openSprite", "episodeNameOpen", "earn", "total", "openLevelText" } }, { "locked", new[] { "episodeNameClose", "need" } },
         { "closed", new[] { "closeLevelText" } }, { "txt_reward", new[] { "txt_coin", "fromCoin" } }, { "coinbar", new[] { "totalCoin", "toCoin" } },
@@ -139,7 +140,8 @@ public static class GameBuilder
                         && t.GetField(g.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null).Key;
                     var v = Placeholder(group == null ? c.transform : c.transform.Find(group) ?? Child(c.transform, group).transform, f.Name, ft);
                     f.SetValue(c, v);
-                    if (Toggles.TryGetValue(f.Name, out var method)) Button(((Component)v).gameObject, c.gameObject, method);
+                    if (Toggles.TryGetValue(f.Name, out var method) && c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null)
+                        Button(v as GameObject ?? ((Component)v).gameObject, c.gameObject, method);
                 }
             }
         if (Designer.TryGetValue(c.GetType(), out var d)) d(c);

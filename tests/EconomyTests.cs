@@ -118,4 +118,22 @@ public class EconomyTests
         Assert.Contains("achieveCnt \"2/63\"", g.Do("tap OnClickAchievement", "wait 2", "show"));
         Assert.Empty(g.Errors);
     }
+
+    [Fact]
+    public void ExpertPerfectQuestsCountTheExpertPackagesStars()
+    {
+        var g = new Game();
+        var quests = new[] { (14, "ClearOstrich60Stars"), (15, "ClearPig60Stars"), (16, "ClearQuail60Stars"), (17, "ClearRaccoon60Stars") };
+        void StarAndClearExpert(dynamic packages)
+        {
+            foreach (var (pkg, _) in quests)
+                foreach (var level in packages[pkg].levels) level.record.starCnt = 3;
+            ((Delegate)g.Get("LevelClearPopupHandler", "OnClearedExpertLevel")).DynamicInvoke(0, 0);
+        }
+        StarAndClearExpert(g.Root.packages);                                                 // the classic packages of those numbers
+        Assert.All(quests, q => Assert.Equal("TRACKING", g.Quest(q.Item2).State.ToString()));
+        StarAndClearExpert(g.Root.ExpertPackages);
+        Assert.All(quests, q => Assert.Equal("REWARDED", g.Quest(q.Item2).State.ToString()));
+        Assert.Empty(g.Errors);
+    }
 }

@@ -98,6 +98,8 @@ public class EditorServiceTests : IDisposable
         Assert.Equal("2", Tops());
         Assert.Equal("1", Nums());
         Assert.Equal("|. . B . . . . |", Board()[0]);
+        g.Do("tap DeleteLevel conditions 0");   // the only one
+        Assert.Empty(Levels());
         Assert.Empty(g.Errors);
     }
 

@@ -115,6 +115,8 @@ public class MenuTests
         Assert.Equal("DailyScene", g.Scene);
         Assert.Contains("bg clearMark[medal_gold]", shown);
         Assert.Contains("progressText \"1/", shown);
+        Assert.Contains("buttons: OnClickLeft, OnClickPlay", shown);               // no month after this one
+        Assert.Contains("buttons: OnClickRight, OnClickLeft, OnClickPlay", g.Do("tap OnClickLeft", "wait 1", "show"));
         Assert.Empty(g.Errors);
     }
 

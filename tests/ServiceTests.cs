@@ -179,6 +179,10 @@ public class ServiceTests
         AsRival("SendMessageToAll", true, Packet("PLAY", "theirs"));
         m.G.Do("wait 0.5");
         Assert.Equal("PLAY mine", Received());
+        AsRival("SendMessageToAll", true, Packet("PLAY", new List<string> { "not", "a", "game", "type" }));   // only the game's own types are read
+        m.G.Do("wait 0.5");
+        Assert.Contains(m.G.Errors, e => e.Contains("packet type not allowed"));
+        m.G.Errors.Clear();
         AsRival("SendMessageToAll", true, Packet("REQFIN", "done"));   // not the master: asks the master to finish
         m.G.Do("wait 0.5");
         Assert.Equal("FIN", m.State);

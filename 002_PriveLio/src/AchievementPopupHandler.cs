@@ -55,6 +55,10 @@ public class AchievementPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase {
             {
                 return -1;
             }
+            else if (_a.GroupIndex * 100 + _a.Index == _b.GroupIndex * 100 + _b.Index)
+            {
+                return 0;
+            }
             else
             {
                 return 1;

@@ -436,12 +436,12 @@ public class Board : MonoBehaviour {
 	// board 데이터 추출
 	public byte[][] GetMap()
 	{
-		byte[][] map = new byte[CommonData.X][];
-		for (int i = 0; i < CommonData.X; i++) 
+		byte[][] map = new byte[CommonData.Y][];
+		for (int i = 0; i < CommonData.Y; i++) 
 		{
-			map[i] = new byte[CommonData.Y];
+			map[i] = new byte[CommonData.X];
 			
-			for (int j = 0; j < CommonData.Y; j++) 
+			for (int j = 0; j < CommonData.X; j++) 
 			{
 				if(this[j,i].isIvy)
 				{

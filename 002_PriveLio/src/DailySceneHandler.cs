@@ -81,7 +81,7 @@ public class DailySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
     private void SetPageButton(int pageIndex)
     {
-        rightBtn.SetActive(pageIndex != 0);
+        rightBtn.SetActive(pageIndex != Common.GetCurrentDailyMonth());
         leftBtn.SetActive(pageIndex != 0);
     }
 
@@ -139,6 +139,10 @@ public class DailySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         {
             consText.text = "?";
             consLock.SetActive(true);
+
+            if (currentCons != null)
+                BMPool.Abandon(currentCons.gameObject);
+            currentCons = null;
         }
     }
 

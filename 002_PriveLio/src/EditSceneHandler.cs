@@ -148,6 +148,10 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         DeleteLevel(index);
         LoadPackage(conditions.packageName);
 
+        if (editPackage.levels.Length == 0) {
+            return;
+        }
+
         if (editPackage.levels.Length - 1 < index) {
             level = editPackage.levels[index - 1];
         } else {
@@ -476,7 +480,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         Hint[] result = new Hint[array.Length];
 
         for (int i = 0; i < array.Length; i++) {
-            var s = array[i].Trim().Split(new char[] { ',', ' ' });
+            var s = array[i].Trim().Split(new char[] { ',', ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 
             Hint h = new Hint();
             h.x = int.Parse(s[0]);

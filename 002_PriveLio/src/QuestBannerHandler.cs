@@ -14,6 +14,10 @@ public class QuestBannerHandler : MonoBehaviour {
 		PriveLio.Quest.QuestManager.OnAchievedQuest += OnAchievedQuest;
 	}
 
+	void OnDestroy() {
+		PriveLio.Quest.QuestManager.OnAchievedQuest -= OnAchievedQuest;
+	}
+
 
 	IEnumerator OnAchievedQuest(PriveLio.Quest.Quest _quest) {
 		QuestBanner banner = BMPool.GetItem("QuestBanner", questBannerRoot).GetComponent<QuestBanner>();

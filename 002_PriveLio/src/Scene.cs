@@ -53,7 +53,7 @@ public static class Scene
         get
         {
             Camera topCamera = null;
-            float topDepth = 0;
+            float topDepth = float.MinValue;
 
             foreach (GameObject obj in _overlayCache.Values)
             {
@@ -694,10 +694,10 @@ public static class Scene
             col.size = new Vector3(tkCam.ScreenExtents.width, (tkCam.ScreenExtents.height) * height, 1);
 
             if (tkCam.CameraSettings.orthographicOrigin == tk2dCameraSettings.OrthographicOrigin.BottomLeft) {
-                col.center = new Vector3(0, (tkCam.ScreenExtents.height * 0.5f - (tkCam.ScreenExtents.height * height / 2)) * -1, 1);
+                col.center = new Vector3(tkCam.ScreenExtents.width * 0.5f, tkCam.ScreenExtents.height * height / 2, 1);
             }
             else {
-                col.center = new Vector3(0, (tkCam.ScreenExtents.height - (tkCam.ScreenExtents.height * height / 2)) * -1, 1);
+                col.center = new Vector3(0, (tkCam.ScreenExtents.height * 0.5f - (tkCam.ScreenExtents.height * height / 2)) * -1, 1);
             }
         }
 

@@ -26,9 +26,9 @@ namespace SeltaVex {
 
 			public	Msg(IDictionary<string,string> dic)
 			{
-				title = dic["title"];
-				desc = dic["desc"];
-				item = dic["item"];
+				dic.TryGetValue("title", out title);
+				dic.TryGetValue("desc", out desc);
+				dic.TryGetValue("item", out item);
 				var coin = Wallet.Get(this.item);
 
 				if (coin == null) {
@@ -38,7 +38,7 @@ namespace SeltaVex {
 
 				int outInt = -1;
 				try {
-					outInt = int.Parse(dic["amount"]);
+					outInt = int.Parse(dic.ContainsKey("amount") ? dic["amount"] : string.Empty);
 
 				} catch(System.FormatException) {
 					Debugger.Assert(false, "SeltaVex.Push _ amount value _ wrong format");

@@ -310,10 +310,24 @@ namespace PriveLio.MultiPlayer
             using (System.IO.MemoryStream memStream = new System.IO.MemoryStream())
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf =  new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = new PacketBinder();
                 memStream.Write( arrBytes, offset, arrBytes.Length - offset);
                 memStream.Seek(0, System.IO.SeekOrigin.Begin);
                 object obj = (object)bf.Deserialize(memStream);
                 return obj;
+            }
+        }
+
+        // The bytes come from the other device: they may name only this game's own types (primitives and strings need no binding)
+        sealed class PacketBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                System.Reflection.Assembly game = typeof(MatchImplBase).Assembly;
+                Type type = new System.Reflection.AssemblyName(assemblyName).Name == game.GetName().Name ? game.GetType(typeName) : null;
+                if (type == null)
+                    throw new System.Runtime.Serialization.SerializationException("MatchImplBase: packet type not allowed : " + typeName + ", " + assemblyName);
+                return type;
             }
         }
     }

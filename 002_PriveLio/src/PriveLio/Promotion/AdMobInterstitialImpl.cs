@@ -107,7 +107,7 @@ namespace PriveLio.Promotion
 		public override void Show(string zone, Action adManagerShownCallback, Action<bool> adManagerCloseCallback)
 		{
             Debugger.Assert(this.admob != null, "AdMobInterstitialImpl] OnShow() : admob is null" + this.status);
-            Debugger.Assert(this.admob.IsLoaded(), "AdMobInterstitialImpl] OnShow() : admob is not loaded");
+            Debugger.Assert(this.admob != null && this.admob.IsLoaded(), "AdMobInterstitialImpl] OnShow() : admob is not loaded");
 
             DWATTHelper.logEvent("impression_v3", new object[] { "chance", zone, networkAdapterName, this.AdType });
 

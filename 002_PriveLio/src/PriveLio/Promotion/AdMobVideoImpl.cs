@@ -311,7 +311,7 @@ namespace PriveLio.Promotion
 
             // Both the impression log and the Firebase event carry the delay since Show was
             // called.
-            DWATTHelper.logEvent("immpression_v3", "delay", targetZone, networkAdapterName, AdType, Time.realtimeSinceStartup - showInvokeTime);
+            DWATTHelper.logEvent("impression_v3", "delay", targetZone, networkAdapterName, AdType, Time.realtimeSinceStartup - showInvokeTime);
             Firebase.Analytics.FirebaseAnalytics.LogEvent(
                 "ShowRewardVideoAds",
                 new Firebase.Analytics.Parameter("zone", targetZone),
