@@ -155,7 +155,7 @@ public class ServiceTests
             var data = (byte[])heard.Last(h => h.name == "OnRealTimeMessageReceived").args[2];
             object msg = m.G.Call("PriveLio.MultiPlayer.MatchImplBase", "ByteArrayToObject", data, 1);
             dynamic d = msg;
-            return Enum.ToObject(m.G.Type("PriveLio.MultiPlayer.PACKET"), data[0]) + " " + (msg is string ? msg : d.userData + " " + d.message);
+            return Enum.ToObject(m.G.Type("PriveLio.MultiPlayer.PACKET"), data[0]) + " " + (msg is string || msg is int ? msg : d.userData + " " + d.message);
         }
 
         m.Open();   // the game's side opens the room first: it is the master
@@ -188,10 +188,17 @@ public class ServiceTests
         Assert.Equal("FIN", m.State);
         Assert.Equal("FIN done", Received());
 
+        AsRival("SendMessageToAll", true, Packet("REMATCH", 1));   // the rival's rematch answer: yes
+        m.G.Do("wait 0.5");
+        m.Call("ReMatch", true, (Action<bool>)(ok => m.Events.Add("rematch " + ok)));
+        m.G.Do("wait 0.5");
+        Assert.Equal("OPENED", m.State);
+        Assert.Equal("REMATCH 1", Received());
+
         AsRival("LeaveRoom");
         m.G.Do("wait 0.5");
         Assert.Equal("NONE", m.State);
-        Assert.Equal(new[] { "open True", "ready rival hi", "OnSend mine", "OnRecv theirs", "OnFin done", "OnClose True" }, m.Events);
+        Assert.Equal(new[] { "open True", "ready rival hi", "OnSend mine", "OnRecv theirs", "OnFin done", "rematch True", "OnClose True" }, m.Events);
         Assert.Empty(m.G.Errors);
     }
 

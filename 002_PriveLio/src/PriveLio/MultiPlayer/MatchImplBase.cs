@@ -318,13 +318,20 @@ namespace PriveLio.MultiPlayer
             }
         }
 
-        // The bytes come from the other device: they may name only this game's own types (primitives and strings need no binding)
+        // The bytes come from the other device: they may name only this game's own types and the core library's primitive types, such as REMATCH's int (strings and primitive arrays need no binding)
         sealed class PacketBinder : System.Runtime.Serialization.SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 System.Reflection.Assembly game = typeof(MatchImplBase).Assembly;
-                Type type = new System.Reflection.AssemblyName(assemblyName).Name == game.GetName().Name ? game.GetType(typeName) : null;
+                string name = new System.Reflection.AssemblyName(assemblyName).Name;
+                Type type = name == game.GetName().Name ? game.GetType(typeName) : null;
+                if (name == "mscorlib" || name == typeof(object).Assembly.GetName().Name)
+                {
+                    Type core = typeof(object).Assembly.GetType(typeName);
+                    if (core != null && core.IsPrimitive)
+                        type = core;
+                }
                 if (type == null)
                     throw new System.Runtime.Serialization.SerializationException("MatchImplBase: packet type not allowed : " + typeName + ", " + assemblyName);
                 return type;
