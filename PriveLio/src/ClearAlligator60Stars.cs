@@ -23,7 +23,7 @@ public class ClearAlligator60Stars : Quest
     {
         get
         {
-            return 0;
+            return packageNum;
         }
     }
 

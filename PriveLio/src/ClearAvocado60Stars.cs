@@ -23,7 +23,7 @@ public class ClearAvocado60Stars : Quest
     {
         get
         {
-            return 0;
+            return packageNum;
         }
     }
 

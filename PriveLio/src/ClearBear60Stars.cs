@@ -23,7 +23,7 @@ public class ClearBear60Stars : Quest
     {
         get
         {
-            return 1;
+            return packageNum;
         }
     }
 

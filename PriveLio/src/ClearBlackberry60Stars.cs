@@ -23,7 +23,7 @@ public class ClearBlackberry60Stars : Quest
     {
         get
         {
-            return 1;
+            return packageNum;
         }
     }
 

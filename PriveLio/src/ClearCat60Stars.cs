@@ -23,7 +23,7 @@ public class ClearCat60Stars : Quest
     {
         get
         {
-            return 2;
+            return packageNum;
         }
     }
 

@@ -23,7 +23,7 @@ public class ClearChamomile60Stars : Quest
     {
         get
         {
-            return 2;
+            return packageNum;
         }
     }
 

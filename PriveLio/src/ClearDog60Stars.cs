@@ -23,7 +23,7 @@ public class ClearDog60Stars : Quest
     {
         get
         {
-            return 3;
+            return packageNum;
         }
     }
 

@@ -23,7 +23,7 @@ public class ClearDogwood60Stars : Quest
     {
         get
         {
-            return 3;
+            return packageNum;
         }
     }
 

@@ -23,7 +23,7 @@ public class ClearElderberry60Stars : Quest
     {
         get
         {
-            return 4;
+            return packageNum;
         }
     }
 

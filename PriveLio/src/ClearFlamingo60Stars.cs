@@ -23,7 +23,7 @@ public class ClearFlamingo60Stars : Quest
     {
         get
         {
-            return 5;
+            return packageNum;
         }
     }
 

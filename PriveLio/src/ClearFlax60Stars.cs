@@ -23,7 +23,7 @@ public class ClearFlax60Stars : Quest
     {
         get
         {
-            return 5;
+            return packageNum;
         }
     }
 

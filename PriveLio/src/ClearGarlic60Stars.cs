@@ -14,7 +14,7 @@ public class ClearGarlic60Stars : Quest
 	}
 
 	public override int Index{
-		get{ return 6;}
+		get{ return packageNum;}
 	}
 
 	public override string Title{

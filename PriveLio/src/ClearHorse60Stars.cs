@@ -14,7 +14,7 @@ public class ClearHorse60Stars : Quest
 	}
 	
 	public override int Index{
-		get{ return 7;}
+		get{ return packageNum;}
 	}
 	
 	public override string Title{

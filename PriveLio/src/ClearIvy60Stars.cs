@@ -14,7 +14,7 @@ public class ClearIvy60Stars : Quest
 	}
 
 	public override int Index{
-		get{ return 8;}
+		get{ return packageNum;}
 	}
 
 	public override string Title{

@@ -14,7 +14,7 @@ public class ClearJuniper60Stars : Quest
 	}
 	
 	public override int Index{
-		get{ return 9;}
+		get{ return packageNum;}
 	}
 	
 	public override string Title{
