@@ -30,7 +30,7 @@ public class ClearKnotgrass60Stars : Quest
 	}
 	
 	public override int RewardCount{
-		get{ return packageNum;}
+		get{ return 10;}
 	}
 	
 	public override string ID {

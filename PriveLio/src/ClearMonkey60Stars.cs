@@ -30,7 +30,7 @@ public class ClearMonkey60Stars : Quest
 	}
 	
 	public override int RewardCount{
-		get{ return packageNum;}
+		get{ return 12;}
 	}
 	
 	public override string ID {

@@ -15,7 +15,7 @@ public class ClearPig60Stars : Quest
     public override string Description => "Clear 'Pig' with 60 stars";
 
     public override string RewardItemName => "gamecoin";
-    public override int RewardCount => packageNum;
+    public override int RewardCount => 15;
 
     public override string ID => "ClearPig60Stars";
 
