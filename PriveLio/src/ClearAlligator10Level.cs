@@ -38,7 +38,7 @@ public class ClearAlligator10Level : Quest
 	
 	void OnClearedLevel(int _packageNum, int _levelIndex)
 	{
-		if (DataContainer<Data.Root>.Data.ExpertPackages[0].levels[9].record.starCnt > 0)
+		if (DataContainer<Data.Root>.Data.ExpertPackages[packageNum].levels[levelIndex].record.starCnt > 0)
 		{
 			if (packageNum.Equals(_packageNum))
 			{
