@@ -52,8 +52,7 @@ public class UseFirstHint : PriveLio.Quest.Quest
     {
         get
         {
-            bool isTrue = true;
-            return DataContainer<Data.Root>.Data.userdata.record.UseFirstHint == isTrue;
+            return DataContainer<Data.Root>.Data.userdata.record.UseFirstHint;
         }
     }
     public override void BeginTracking()
