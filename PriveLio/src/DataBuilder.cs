@@ -11,8 +11,6 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic;
-using System;
 
 
 #pragma warning disable CS1591, CS0612, CS3021, CS1607
