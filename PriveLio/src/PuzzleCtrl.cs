@@ -83,7 +83,7 @@ public class PuzzleCtrl : MonoBehaviour
         hint_vert.gameObject.SetActive(false);
         shakingTime = false;
         currentHint = -1;
-        if (DataContainer<Data.Root>.Data.currentGameMode == 0 &&
+        if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC &&
             DataContainer<Data.Root>.Data.currentPackage.index == 0 &&
             DataContainer<Data.Root>.Data.currentLevel.num >= 1
             && DataContainer<Data.Root>.Data.currentLevel.num <= 4) //튜토리얼
@@ -91,13 +91,13 @@ public class PuzzleCtrl : MonoBehaviour
             curtain2.gameObject.SetActive(true);
             StartCoroutine("Co_PlayTutorial");
         }
-        else if (DataContainer<Data.Root>.Data.currentGameMode == 0 &&
+        else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC &&
                  DataContainer<Data.Root>.Data.currentPackage.index == 0 &&
                  DataContainer<Data.Root>.Data.currentLevel.num == 10)
         {
             StartCoroutine("Co_TutorialPopup");
         }
-        else if (DataContainer<Data.Root>.Data.currentGameMode == 1 &&
+        else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.EXPERT &&
                  DataContainer<Data.Root>.Data.currentPackage.index == 0 &&
                  DataContainer<Data.Root>.Data.currentLevel.num >= 1
                  && DataContainer<Data.Root>.Data.currentLevel.num <= 2) //튜토리얼
@@ -105,7 +105,7 @@ public class PuzzleCtrl : MonoBehaviour
             curtain2.gameObject.SetActive(true);
             StartCoroutine("Co_PlayTutorial");
         }
-        else if (DataContainer<Data.Root>.Data.currentGameMode == 1 &&
+        else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.EXPERT &&
                  DataContainer<Data.Root>.Data.currentPackage.index == 0 &&
                  DataContainer<Data.Root>.Data.currentLevel.num == 10)
         {
@@ -175,7 +175,7 @@ public class PuzzleCtrl : MonoBehaviour
         this.curtain2.gameObject.SetActive(true);
         yield return Co_WaitIdle();
         yield return new WaitForSeconds(0.2f);
-        if (DataContainer<Data.Root>.Data.currentGameMode == 0)
+        if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC)
         {
             BoardTile bt = board.GetLockedBlock();
             Dictionary<string, object> param = new Dictionary<string, object>();
@@ -189,7 +189,7 @@ public class PuzzleCtrl : MonoBehaviour
                 }
             });
         }
-        else if (DataContainer<Data.Root>.Data.currentGameMode == 1)
+        else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.EXPERT)
         {
             BoardTile bt = board.GetIceBlock();
             Dictionary<string, object> param = new Dictionary<string, object>();
@@ -497,12 +497,12 @@ public class PuzzleCtrl : MonoBehaviour
         if (t == HintType.RIGHT || t == HintType.LEFT)
         {
             float x = (board[from.X, from.Y].transform.localPosition.x + board[to.X, to.Y].transform.localPosition.x) / 2;
-            return new Vector3(x, board[from.X, from.Y].transform.localPosition.y - 0.1f, -20);
+            return new Vector3(x, board[from.X, from.Y].transform.localPosition.y - 0.1f, CommonData.HINTBLOCK_LAYER);
         }
         else
         {
             float y = (board[from.X, from.Y].transform.localPosition.y + board[to.X, to.Y].transform.localPosition.y) / 2;
-            return new Vector3(board[from.X, from.Y].transform.localPosition.x, y - 0.1f, -20);
+            return new Vector3(board[from.X, from.Y].transform.localPosition.x, y - 0.1f, CommonData.HINTBLOCK_LAYER);
         }
     }
     public void Clear()
