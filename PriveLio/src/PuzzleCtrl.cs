@@ -246,14 +246,12 @@ public class PuzzleCtrl : MonoBehaviour
     }
     public Swipes ReverseSwipes(Swipes s)
     {
-        Swipes s1 = Swipes.None;
-
         if (s == Swipes.Up) return Swipes.Down;
         else if (s == Swipes.Right) return Swipes.Left;
         else if (s == Swipes.Down) return Swipes.Up;
         else if (s == Swipes.Left) return Swipes.Right;
 
-        return s1;
+        return Swipes.None;
     }
 
     /// <summary>
@@ -270,12 +268,11 @@ public class PuzzleCtrl : MonoBehaviour
             yield return board.Co_WaitForStable();
 
             List<BoardTile> list = board.FindSameColor();
-            List<BoardTile> bigList = list;
 
-            if (bigList.Count > 0)
+            if (list.Count > 0)
             {
                 yield return new WaitForSeconds(0.15f);
-                BreakTheBlock(bigList);
+                BreakTheBlock(list);
                 yield return new WaitForSeconds(0.2f);
             }
 
