@@ -270,9 +270,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     }
 
     int GetStar1Score(Level saveLevel) {
-        int result = 0;
-
-        return result;
+        return 0;
     }
 
     public void ChangeLevel(int index1, int index2) {

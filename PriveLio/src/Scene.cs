@@ -321,8 +321,6 @@ public static class Scene
             return;
         }
 
-        var zone = AdManager.Config.GetZoneByCondition(popup.name, isIn);
-
         // 광고표시.
         PriveLio.Context.AdManager.ShowInterstitial(popup.name, false, interstitialClose);
 
