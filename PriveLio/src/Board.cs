@@ -25,9 +25,9 @@ public class Board : MonoBehaviour {
 		{
 			for(int x=0; x<width; x++)
 			{
-				BoardTile obj = BMPool.GetItem<BoardTile>("boardTile",boardContainer);
-				obj.Init(new Point(x,y),BLOCKCOLOR.NONE);
-				tiles[x,y] = obj;
+				BoardTile tile = BMPool.GetItem<BoardTile>("boardTile",boardContainer);
+				tile.Init(new Point(x,y),BLOCKCOLOR.NONE);
+				tiles[x,y] = tile;
 			}
 		}	
 
@@ -265,9 +265,9 @@ public class Board : MonoBehaviour {
 				}
 				else if(nullCnt > 0)
 				{						
-					int tmp = y+nullCnt;					
-					DropBlock(tiles[x,tmp],tiles[x,y]);
-					y = tmp-nullCnt;
+					int dropY = y+nullCnt;					
+					DropBlock(tiles[x,dropY],tiles[x,y]);
+					y = dropY-nullCnt;
 				}
 			}
 		}		

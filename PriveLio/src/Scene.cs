@@ -164,10 +164,10 @@ public static class Scene
         currentPopup = popup;
 
         GameObject prevPopup = _popupStack.Count > 0 ? _popupStack.Peek().popup : null;
-        PopupItem item1 = new PopupItem(popup, param, onClose);
-        _popupStack.Push(item1);
+        PopupItem newItem = new PopupItem(popup, param, onClose);
+        _popupStack.Push(newItem);
 
-        ShowPopupInternal(item1, prevPopup);
+        ShowPopupInternal(newItem, prevPopup);
 
         if (onPopupOpened != null) {
             onPopupOpened();
@@ -302,9 +302,9 @@ public static class Scene
             }
 
             if (_popupStack.Count > 0) {
-                PopupItem item2 = _popupStack.Peek();
-                if (!item2.hasShown) {
-                    ShowPopupInternal(item2, prevPopup);
+                PopupItem nextItem = _popupStack.Peek();
+                if (!nextItem.hasShown) {
+                    ShowPopupInternal(nextItem, prevPopup);
                 }
             }
         });
