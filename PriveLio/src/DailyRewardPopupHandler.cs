@@ -52,7 +52,7 @@ public class DailyRewardPopupHandler : MonoBehaviour, IPopupWnd
         }
 
         lastCount = PlayerPrefs.GetInt("DAILY_LAST_COUNT", 0);
-        if (lastCount >= 7)
+        if (lastCount >= CommonData.DAILY_COUNT)
         {
             lastCount = 0;
         }

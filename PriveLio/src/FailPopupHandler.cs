@@ -33,7 +33,7 @@ public class FailPopupHandler : MonoBehaviour, IPopupWnd
     #endregion
     public void Init()
     {
-        if(DataContainer<Root>.Data.currentGameMode == 99)
+        if(DataContainer<Root>.Data.currentGameMode == GameMode.DAILY)
         {
             retryAd.SetActive(true);
         }else

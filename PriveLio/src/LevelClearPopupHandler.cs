@@ -139,7 +139,7 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
             }
             else
             { 
-                var packs = DataContainer<Root>.Data.currentGameMode == (int)CommonData.GAME_MODE.CLASSIC ? DataContainer<Root>.Data.packages : DataContainer<Root>.Data.ExpertPackages;
+                var packs = DataContainer<Root>.Data.currentGameMode == GameMode.CLASSIC ? DataContainer<Root>.Data.packages : DataContainer<Root>.Data.ExpertPackages;
                 //만약 현재 팩의 인덱스가 마지막 팩이 아니면 다음 팩을 오픈
                 if (DataContainer<Root>.Data.currentPackage.index != packs.Length - 1)
                 {
@@ -152,7 +152,7 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
             }
 
             //레벨 클리어 액션
-            if (DataContainer<Root>.Data.currentGameMode == (int)CommonData.GAME_MODE.CLASSIC)
+            if (DataContainer<Root>.Data.currentGameMode == GameMode.CLASSIC)
             {
                 if(OnClearedLevel != null)
                 {

@@ -16,7 +16,7 @@ public class LevelHandler : BMRecycler {
     public void SetData(int _packNum, int _levelNum) {
         opened.spriteName = CommonData.LEVEL_SPRITE[DataContainer<Root>.Data.currentGameMode];
 
-        if (DataContainer<Root>.Data.currentGameMode == 0) {
+        if (DataContainer<Root>.Data.currentGameMode == GameMode.CLASSIC) {
             level = DataContainer<Root>.Data.packages[_packNum].levels[_levelNum];
         }
         else {

@@ -58,7 +58,7 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
             int xNum = i % 4;
             int yNum = i / 4;
-            l.transform.localPosition = new Vector3(-3.503081f + (2.335388f * xNum), 4.961267f - (2.480633f * yNum), -1f);
+            l.transform.localPosition = new Vector3(CommonData.INIT_LEVELX + (CommonData.LEVEL_BOUNDX * xNum), CommonData.INIT_LEVELY - (CommonData.LEVEL_BOUNDY * yNum), -1f);
             levels.Add(l);
         }
     }

@@ -36,7 +36,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		var paramDic = (Dictionary<string, object>)param;
 		packNum = (int)paramDic["package"];
 		
-		if (Data.Root.Data.currentGameMode == 0)
+		if (Data.Root.Data.currentGameMode == Data.GameMode.CLASSIC)
 		{
 			packName.text = Data.Root.Data.packages[packNum].name;
 		}
@@ -44,7 +44,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		{
 			packName.text = Data.Root.Data.ExpertPackages[packNum].name;
 		}
-		packPrice.text = string.Format("{0}", 100);
+		packPrice.text = string.Format("{0}", CommonData.PACKAGE_PRICE);
 	}
 
 	public void OnClickOK()
@@ -60,18 +60,18 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 	{
 		BMSoundHelper.Play("4_btn click", false, 1f);
 
-		if (Wallet.GetItemCount("gamecoin") >= 100)
+		if (Wallet.GetItemCount("gamecoin") >= CommonData.PACKAGE_PRICE)
 		{
-			PriveLio.Wallet.Use("gamecoin", 100, null);
+			PriveLio.Wallet.Use("gamecoin", CommonData.PACKAGE_PRICE, null);
 			PriveLio.Wallet.Save();
-			Data.Root.Data.userdata.@record.usedCoinCount += 100;
+			Data.Root.Data.userdata.@record.usedCoinCount += CommonData.PACKAGE_PRICE;
 			Data.Root.Data.userdata.SaveContext();
 			if (onUseCoin != null)
 			{
 				onUseCoin();
 			}
 
-			if (Data.Root.Data.currentGameMode == 0)
+			if (Data.Root.Data.currentGameMode == Data.GameMode.CLASSIC)
 			{
 				Data.Root.Data.packages[packNum].record.opened = true;
 				Data.Root.Data.packages[packNum].SaveContext();

@@ -97,7 +97,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             PackageHandler item = BMPool.GetItem<PackageHandler>("package", container); ;
 
             item.Init(packageInfo[i]);
-            item.transform.localPosition = new Vector3(0, 5 - (3 * i), -5);
+            item.transform.localPosition = new Vector3(0, CommonData.INIT_PACKY - (CommonData.PACK_BOUNDY * i), -5);
             packages.Add(item);
         }
     }
