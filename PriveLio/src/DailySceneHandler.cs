@@ -236,11 +236,11 @@ public class DailySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         BMSoundHelper.Play("4_btn click");
         DataContainer<Data.Root>.Data.currentPackage = DataContainer<Data.Root>.Data.dailyPackages[this.currentSelected.PackIndex];
 
-        var currentLevnelIsClear = this.currentSelected.Level.record.starCnt > 0;
+        var currentLevelIsClear = this.currentSelected.Level.record.starCnt > 0;
         var currentLevelIsToday = this.currentSelected.State == DayItem.DayState.TODAY;
         var currentLevelIsRewardOpened = this.currentSelected.Level.record.opened;
 
-        if (currentLevnelIsClear || currentLevelIsRewardOpened)
+        if (currentLevelIsClear || currentLevelIsRewardOpened)
         {
             if (!PriveLio.Context.AdManager.IsPossibleToShowVideo())
             {
@@ -290,8 +290,8 @@ public class DailySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
     public void SetCoin()
     {
-        int currentStarCount = Wallet.GetItemCount("gamecoin");
-        coinCount.text = currentStarCount == 0 ? "0" : string.Format("{0:#,###}", currentStarCount);
+        int currentCoinCount = Wallet.GetItemCount("gamecoin");
+        coinCount.text = currentCoinCount == 0 ? "0" : string.Format("{0:#,###}", currentCoinCount);
     }
 
     public void OnClickBack()

@@ -224,8 +224,8 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
 
     public void SetText()
     {
-        int count = Wallet.GetItemCount("gamecoin");
-        totalCoin.text = (count == 0) ? string.Format("0") : string.Format("{0:#,###}", count);
+        int coinCount = Wallet.GetItemCount("gamecoin");
+        totalCoin.text = (coinCount == 0) ? string.Format("0") : string.Format("{0:#,###}", coinCount);
     }
 
     public void OnClickButton()
