@@ -64,7 +64,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		{
 			PriveLio.Wallet.Use("gamecoin", CommonData.PACKAGE_PRICE, null);
 			PriveLio.Wallet.Save();
-			Data.Root.Data.userdata.@record.usedCoinCount += CommonData.PACKAGE_PRICE;
+			Data.Root.Data.userdata.record.usedCoinCount += CommonData.PACKAGE_PRICE;
 			Data.Root.Data.userdata.SaveContext();
 			if (onUseCoin != null)
 			{

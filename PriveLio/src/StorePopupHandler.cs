@@ -44,7 +44,7 @@ public class StorePopupHandler : MonoBehaviour, IPopupWnd
 
 		if (!Data.Root.Data.userdata.record.EnterStore)
 		{
-			Data.Root.Data.userdata.@record.EnterStore = true;
+			Data.Root.Data.userdata.record.EnterStore = true;
 			Data.Root.Data.userdata.SaveContext();
 		}
 

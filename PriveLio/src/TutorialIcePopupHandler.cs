@@ -23,7 +23,7 @@ public class TutorialIcePopupHandler : MonoBehaviour, IPopupWnd
 		block.transform.AddLocalX(350);
 		block.transform.AddLocalY(-50);
 		block.transform.SetLocalZ(-10);
-		block.ChangeTo((BLOCKCOLOR)t.color + 20);
+		block.ChangeTo(t.color + 20);
 	}
 
 	public void OnLeavePopup()

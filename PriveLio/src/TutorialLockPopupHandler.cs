@@ -23,7 +23,7 @@ public class TutorialLockPopupHandler : MonoBehaviour, IPopupWnd
 		block.transform.AddLocalX(200);
 		block.transform.AddLocalY(-50);
 		block.transform.SetLocalZ(-10);
-		block.ChangeTo((BLOCKCOLOR)t.color + 10);
+		block.ChangeTo(t.color + 10);
 	}
 
 	public void OnLeavePopup()
