@@ -210,7 +210,7 @@ public class LevelClearPopupHandler : MonoBehaviour, IPopupWnd
             {
                 stars[i].gameObject.SetActive(true);
                 stars[i].transform.localScale = Vector3.one.AddValue(2f);
-                var t = stars[i].transform.DOScale(Vector3.one, 0.3f);
+                stars[i].transform.DOScale(Vector3.one, 0.3f);
                 yield return new WaitForSeconds(0.1f);
                 BMSoundHelper.Play("11_get star", false, 1.0f);
                 

@@ -94,7 +94,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 }
             }
 
-            PackageHandler item = BMPool.GetItem<PackageHandler>("package", container); ;
+            PackageHandler item = BMPool.GetItem<PackageHandler>("package", container);
 
             item.Init(packageInfo[i]);
             item.transform.localPosition = new Vector3(0, CommonData.INIT_PACKY - (CommonData.PACK_BOUNDY * i), -5);
