@@ -39,7 +39,7 @@ public class DailyLockPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         var pack = DataContainer<Data.Root>.Data.packages[8];
 
         packName.text = pack.name;
-        packPrice.text = string.Format("{0}", CommonData.DAILY_MISSION_PRICE);
+        packPrice.text = string.Format("{0}", 500);
     }
 
     public void OnClickOK()   //OK
@@ -54,11 +54,11 @@ public class DailyLockPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     public void OnClickBuy()
     {
         BMSoundHelper.Play("4_btn click");
-        if (Wallet.GetItemCount("gamecoin") >= CommonData.DAILY_MISSION_PRICE)
+        if (Wallet.GetItemCount("gamecoin") >= 500)
         {
-            Wallet.Use("gamecoin", CommonData.DAILY_MISSION_PRICE);
+            Wallet.Use("gamecoin", 500);
             Wallet.Save();
-            DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += CommonData.DAILY_MISSION_PRICE;
+            DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += 500;
             DataContainer<Data.Root>.Data.userdata.SaveContext();
             if (onUseCoin != null)
             {

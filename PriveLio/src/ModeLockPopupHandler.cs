@@ -39,7 +39,7 @@ public class ModeLockPopupHandler : MonoBehaviour, IPopupWnd
     public void Init()
     {
         packName.text = DataContainer<Root>.Data.packages[8].name;
-        packPrice.text = string.Format("{0}", CommonData.MODE_PRICE);
+        packPrice.text = string.Format("{0}", 500);
     }
 
     public void OnClickOK()
@@ -53,11 +53,11 @@ public class ModeLockPopupHandler : MonoBehaviour, IPopupWnd
     public void OnClickBuy()
     {
         BMSoundHelper.Play("4_btn click", false);
-        if(Wallet.GetItemCount("gamecoin") >= CommonData.MODE_PRICE)
+        if(Wallet.GetItemCount("gamecoin") >= 500)
         {
-            Wallet.Use("gamecoin", CommonData.MODE_PRICE);
+            Wallet.Use("gamecoin", 500);
             Wallet.Save();
-            DataContainer<Root>.Data.userdata.record.usedCoinCount += CommonData.MODE_PRICE;
+            DataContainer<Root>.Data.userdata.record.usedCoinCount += 500;
             DataContainer<Root>.Data.userdata.SaveContext();
 
             if(onUseCoin != null)

@@ -44,7 +44,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		{
 			packName.text = Data.Root.Data.ExpertPackages[packNum].name;
 		}
-		packPrice.text = string.Format("{0}", CommonData.PACKAGE_PRICE);
+		packPrice.text = string.Format("{0}", 100);
 	}
 
 	public void OnClickOK()
@@ -60,11 +60,11 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 	{
 		BMSoundHelper.Play("4_btn click", false, 1f);
 
-		if (Wallet.GetItemCount("gamecoin") >= CommonData.PACKAGE_PRICE)
+		if (Wallet.GetItemCount("gamecoin") >= 100)
 		{
-			PriveLio.Wallet.Use("gamecoin", CommonData.PACKAGE_PRICE, null);
+			PriveLio.Wallet.Use("gamecoin", 100, null);
 			PriveLio.Wallet.Save();
-			Data.Root.Data.userdata.record.usedCoinCount += CommonData.PACKAGE_PRICE;
+			Data.Root.Data.userdata.@record.usedCoinCount += 100;
 			Data.Root.Data.userdata.SaveContext();
 			if (onUseCoin != null)
 			{
