@@ -36,7 +36,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 		var paramDic = (Dictionary<string, object>)param;
 		packNum = (int)paramDic["package"];
 		
-		if (Data.Root.Data.currentGameMode == 0)
+		if (Data.Root.Data.currentGameMode == Data.GameMode.CLASSIC)
 		{
 			packName.text = Data.Root.Data.packages[packNum].name;
 		}
@@ -71,7 +71,7 @@ public class PackageLockPopupHandler : MonoBehaviour, IPopupWnd
 				onUseCoin();
 			}
 
-			if (Data.Root.Data.currentGameMode == 0)
+			if (Data.Root.Data.currentGameMode == Data.GameMode.CLASSIC)
 			{
 				Data.Root.Data.packages[packNum].record.opened = true;
 				Data.Root.Data.packages[packNum].SaveContext();
