@@ -34,12 +34,12 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		Wallet.itemChangedCallback += this.OnChangedItem;
 		SingletonMonoBehaviour<Common>.Instance.currentBgm = "2_play bgm";
 		SingletonMonoBehaviour<Common>.Instance.BGMSetting();
-		if (DataContainer<Data.Root>.Data.currentGameMode == 0)
+		if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC)
 		{
 			DataContainer<Data.Root>.Data.userdata.record.lastPlayedPackage = DataContainer<Data.Root>.Data.currentPackage.index;
 			DataContainer<Data.Root>.Data.userdata.record.lastPlayedLevel = DataContainer<Data.Root>.Data.currentLevel.num;
 		}
-		else if (DataContainer<Data.Root>.Data.currentGameMode == 1)
+		else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.EXPERT)
 		{
 			DataContainer<Data.Root>.Data.userdata.record.lastPlayedExpertPackage = DataContainer<Data.Root>.Data.currentPackage.index;
 			DataContainer<Data.Root>.Data.userdata.record.lastPlayedExpertLevel = DataContainer<Data.Root>.Data.currentLevel.num;
@@ -64,7 +64,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		bool flag = (bool)dictionary["playhintBtn"];
 		bool flag2 = (bool)dictionary["playDropAnimation"];
 		this.SetCoin();
-		if (DataContainer<Data.Root>.Data.currentGameMode == 99)
+		if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 		{
 			this.epiName.text = string.Format("DAY {0}", DataContainer<Data.Root>.Data.currentLevel.num);
 			this.retryAd.SetActive(false);
@@ -101,8 +101,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			this.stars[i].gameObject.SetActive(true);
 			this.stars[i].DOFade(1f, 0f);
 		}
-		this.hintPrice.text = string.Format("{0}", 20);
-				if (DataContainer<Data.Root>.Data.currentGameMode == 99)
+		this.hintPrice.text = string.Format("{0}", CommonData.HINT_PRICE);
+				if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 		{
 			DWATTHelper.startStageEvent("D" + Common.GetDailyMonth(DataContainer<Data.Root>.Data.currentPackage.index).Month + "_" + DataContainer<Data.Root>.Data.currentLevel.num);
 		}
@@ -116,7 +116,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 	{
 		if (Input.GetKeyDown(KeyCode.S))
 		{
-			if (DataContainer<Data.Root>.Data.currentGameMode == 0)
+			if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC)
 			{
 				for (int i = 0; i <= DataContainer<Data.Root>.Data.currentPackage.index; i++)
 				{
@@ -133,7 +133,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					}
 				}
 			}
-			else if (DataContainer<Data.Root>.Data.currentGameMode == 1)
+			else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.EXPERT)
 			{
 				for (int k = 0; k <= DataContainer<Data.Root>.Data.currentPackage.index; k++)
 				{
@@ -146,7 +146,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					}
 				}
 			}
-			else if (DataContainer<Data.Root>.Data.currentGameMode == 99)
+			else if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 			{
 				for (int m = 0; m <= DataContainer<Data.Root>.Data.currentPackage.index; m++)
 				{
@@ -213,7 +213,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				if (pause_RESULT == PausePopupHandler.PAUSE_RESULT.STAGE)
 				{
 				    DWATTHelper.endStageEvent(false, -1);
-					if(DataContainer<Data.Root>.Data.currentGameMode == 99){
+					if(DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY){
 						Scene.ChangeTo("DailyScene", null);
 					}else{
 						Scene.ChangeTo("LevelScene", null);
@@ -228,11 +228,11 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		if (this.puzzleCtrl.state == GameState.IDLE)
 		{
 			BMSoundHelper.Play("4_btn click", false, 1f);
-			if (Wallet.GetItemCount("gamecoin") >= 20)
+			if (Wallet.GetItemCount("gamecoin") >= CommonData.HINT_PRICE)
 			{
-				Wallet.Use("gamecoin", 20, null);
+				Wallet.Use("gamecoin", CommonData.HINT_PRICE, null);
 				Wallet.Save();
-				DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += 20;
+				DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += CommonData.HINT_PRICE;
 				DataContainer<Data.Root>.Data.userdata.SaveContext();
 				if (PlaySceneHandler.onUseCoin != null)
 				{
@@ -253,7 +253,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				dictionary.Add("playDropAnimation", false);
 				this.puzzleCtrl.Init(dictionary);
 				this.puzzleCtrl.hintCnt++;
-				if(DataContainer<Data.Root>.Data.currentGameMode == 99){
+				if(DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY){
 					DWATTHelper.logEvent("Use_Item","D" + Common.GetDailyMonth(DataContainer<Data.Root>.Data.currentPackage.index).Month + "_" + DataContainer<Data.Root>.Data.currentLevel.num,"Hint", this.puzzleCtrl.hintCnt);
 				}else{
 					DWATTHelper.logEvent("Use_Item",(DataContainer<Data.Root>.Data.currentGameMode * 26 + (DataContainer<Data.Root>.Data.currentPackage.index + 1))+"_" + DataContainer<Data.Root>.Data.currentLevel.num ,"Hint", this.puzzleCtrl.hintCnt);
@@ -295,7 +295,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		Dictionary<string, object> param = new Dictionary<string, object>();
 		param.Add("starCount", this.StarCount());
 				DWATTHelper.endStageEvent(true, this.StarCount());
-		if (DataContainer<Data.Root>.Data.currentGameMode == 99)
+		if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 		{
 			Scene.QueuePopup("DailyClearPopup", param, delegate(object result)
 			{
@@ -365,7 +365,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 						this.SetCoin();
 					});
 				}
-				else if (DataContainer<Data.Root>.Data.userdata.record.isFirstPlayTime && DataContainer<Data.Root>.Data.currentGameMode == 0 && DataContainer<Data.Root>.Data.currentPackage.index == 0 && DataContainer<Data.Root>.Data.currentLevel.num == 4)
+				else if (DataContainer<Data.Root>.Data.userdata.record.isFirstPlayTime && DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.CLASSIC && DataContainer<Data.Root>.Data.currentPackage.index == 0 && DataContainer<Data.Root>.Data.currentLevel.num == 4)
 				{
 					Scene.QueuePopup("DailyRewardPopup", null, delegate(object res)
 					{
@@ -459,7 +459,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			if (fail_RESULT == FailPopupHandler.FAIL_RESULT.LIST)
 			{
 				DWATTHelper.endStageEvent(false, -1);
-				if(DataContainer<Data.Root>.Data.currentGameMode == 99){
+				if(DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY){
 					Scene.ChangeTo("DailyScene", null);
 				}else{
 					Scene.ChangeTo("LevelScene", null);
@@ -467,7 +467,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			}
 			else if (fail_RESULT == FailPopupHandler.FAIL_RESULT.RETRY)
 			{
-				if (DataContainer<Data.Root>.Data.currentGameMode == 99)
+				if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 				{
 					if (Context.AdManager.IsPossibleToShowVideo())
 					{
