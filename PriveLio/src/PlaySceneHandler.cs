@@ -61,8 +61,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 	{
 		Dictionary<string, object> dictionary = (Dictionary<string, object>)param;
 		DataContainer<Data.Root>.Data.currentLevel = (Data.Level)dictionary["level"];
-		bool flag = (bool)dictionary["playhintBtn"];
-		bool flag2 = (bool)dictionary["playDropAnimation"];
+		bool playHintBtn = (bool)dictionary["playhintBtn"];
+		bool playDropAnimation = (bool)dictionary["playDropAnimation"];
 		this.SetCoin();
 		if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 		{
@@ -77,11 +77,11 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		this.turnSpend.text = string.Format("{0}", 0);
 		this.turnRemain.text = string.Format("{0}", DataContainer<Data.Root>.Data.currentLevel.moveCnt);
 		this.img_turn.spriteName = CommonData.TURN_SPRITE_NAME[string.Format("{0}/{1}", 0, DataContainer<Data.Root>.Data.currentLevel.moveCnt)];
-		Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-		dictionary2.Add("playhintBtn", flag);
-		dictionary2.Add("playDropAnimation", flag2);
-		this.puzzleCtrl.Init(dictionary2);
-		if (!flag)
+		Dictionary<string, object> puzzleParam = new Dictionary<string, object>();
+		puzzleParam.Add("playhintBtn", playHintBtn);
+		puzzleParam.Add("playDropAnimation", playDropAnimation);
+		this.puzzleCtrl.Init(puzzleParam);
+		if (!playHintBtn)
 		{
 			this.puzzleCtrl.hintCnt = -1;
 		}
@@ -209,8 +209,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			BMSoundHelper.Play("4_btn click", false, 1f);
 			Scene.QueuePopup("PausePopup", null, delegate(object result)
 			{
-				PausePopupHandler.PAUSE_RESULT pause_RESULT = (PausePopupHandler.PAUSE_RESULT)result;
-				if (pause_RESULT == PausePopupHandler.PAUSE_RESULT.STAGE)
+				PausePopupHandler.PAUSE_RESULT pauseResult = (PausePopupHandler.PAUSE_RESULT)result;
+				if (pauseResult == PausePopupHandler.PAUSE_RESULT.STAGE)
 				{
 				    DWATTHelper.endStageEvent(false, -1);
 					if(DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY){
@@ -299,8 +299,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		{
 			Scene.QueuePopup("DailyClearPopup", param, delegate(object result)
 			{
-				DailyClearPopupHandler.DAILY_CLEAR_RESULT daily_CLEAR_RESULT = (DailyClearPopupHandler.DAILY_CLEAR_RESULT)result;
-				if (daily_CLEAR_RESULT == DailyClearPopupHandler.DAILY_CLEAR_RESULT.LIST)
+				DailyClearPopupHandler.DAILY_CLEAR_RESULT dailyClearResult = (DailyClearPopupHandler.DAILY_CLEAR_RESULT)result;
+				if (dailyClearResult == DailyClearPopupHandler.DAILY_CLEAR_RESULT.LIST)
 				{
 					this.Destroy();
 					Scene.ChangeTo("DailyScene", null);
@@ -338,15 +338,15 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		{
 			Scene.QueuePopup("LevelClearPopup", param, delegate(object result)
 			{
-				LevelClearPopupHandler.LEVEL_CLEAR_RESULT level_CLEAR_RESULT = (LevelClearPopupHandler.LEVEL_CLEAR_RESULT)result;
+				LevelClearPopupHandler.LEVEL_CLEAR_RESULT levelClearResult = (LevelClearPopupHandler.LEVEL_CLEAR_RESULT)result;
 				if (DataContainer<Data.Root>.Data.currentLevel.num == DataContainer<Data.Root>.Data.currentPackage.levels.Length && !DataContainer<Data.Root>.Data.currentPackage.record.isClear)
 				{
 					Scene.QueuePopup("PackageClearPopup", param, delegate(object res)
 					{
-						PackageClearPopupHandler.PACKAGE_CLEAR_RESULT package_CLEAR_RESULT = (PackageClearPopupHandler.PACKAGE_CLEAR_RESULT)res;
-						if (package_CLEAR_RESULT == PackageClearPopupHandler.PACKAGE_CLEAR_RESULT.OK)
+						PackageClearPopupHandler.PACKAGE_CLEAR_RESULT packageClearResult = (PackageClearPopupHandler.PACKAGE_CLEAR_RESULT)res;
+						if (packageClearResult == PackageClearPopupHandler.PACKAGE_CLEAR_RESULT.OK)
 						{
-							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST || level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
+							if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST || levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
 							{
 								this.Destroy();
 								Scene.ChangeTo("PackageScene", null);
@@ -369,16 +369,16 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				{
 					Scene.QueuePopup("DailyRewardPopup", null, delegate(object res)
 					{
-						DailyRewardPopupHandler.DAILY_RESULT daily_RESULT = (DailyRewardPopupHandler.DAILY_RESULT)res;
-						if (daily_RESULT == DailyRewardPopupHandler.DAILY_RESULT.OK)
+						DailyRewardPopupHandler.DAILY_RESULT dailyResult = (DailyRewardPopupHandler.DAILY_RESULT)res;
+						if (dailyResult == DailyRewardPopupHandler.DAILY_RESULT.OK)
 						{
 							Wallet.itemChangedCallback += this.OnChangedItem;
-							if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
+							if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
 							{
 								this.Destroy();
 								Scene.ChangeTo("LevelScene", null);
 							}
-							else if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.RETRY)
+							else if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.RETRY)
 							{
 								this.Destroy();
 								Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -388,7 +388,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 								dictionary.Add("playDropAnimation", true);
 								Scene.ChangeTo("PlayScene", dictionary);
 							}
-							else if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
+							else if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
 							{
 								this.Destroy();
 								if (DataContainer<Data.Root>.Data.currentLevel.num == DataContainer<Data.Root>.Data.currentPackage.levels.Length)
@@ -398,8 +398,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 								else
 								{
 									Dictionary<string, object> dictionary = new Dictionary<string, object>();
-									Data.Level currentLevel = DataContainer<Data.Root>.Data.currentPackage.levels[DataContainer<Data.Root>.Data.currentLevel.num];
-									dictionary.Add("level", currentLevel);
+									Data.Level nextLevel = DataContainer<Data.Root>.Data.currentPackage.levels[DataContainer<Data.Root>.Data.currentLevel.num];
+									dictionary.Add("level", nextLevel);
 									dictionary.Add("playhintBtn", false);
 									dictionary.Add("playDropAnimation", false);
 									Scene.ChangeTo("PlayScene", dictionary);
@@ -412,12 +412,12 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				else
 				{
 					Wallet.itemChangedCallback += this.OnChangedItem;
-					if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
+					if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.LIST)
 					{
 						this.Destroy();
 						Scene.ChangeTo("LevelScene", null);
 					}
-					else if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.RETRY)
+					else if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.RETRY)
 					{
 						this.Destroy();
 						Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -427,7 +427,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 						dictionary.Add("playDropAnimation", true);
 						Scene.ChangeTo("PlayScene", dictionary);
 					}
-					else if (level_CLEAR_RESULT == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
+					else if (levelClearResult == LevelClearPopupHandler.LEVEL_CLEAR_RESULT.NEXT)
 					{
 						this.Destroy();
 						if (DataContainer<Data.Root>.Data.currentLevel.num == DataContainer<Data.Root>.Data.currentPackage.levels.Length)
@@ -437,8 +437,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 						else
 						{
 							Dictionary<string, object> dictionary = new Dictionary<string, object>();
-							Data.Level currentLevel = DataContainer<Data.Root>.Data.currentPackage.levels[DataContainer<Data.Root>.Data.currentLevel.num];
-							dictionary.Add("level", currentLevel);
+							Data.Level nextLevel = DataContainer<Data.Root>.Data.currentPackage.levels[DataContainer<Data.Root>.Data.currentLevel.num];
+							dictionary.Add("level", nextLevel);
 							dictionary.Add("playhintBtn", false);
 							dictionary.Add("playDropAnimation", true);
 							Scene.ChangeTo("PlayScene", dictionary);
@@ -455,8 +455,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		BMSoundHelper.Play("10_out of turns", false, 1f);
 		Scene.QueuePopup("FailPopup", null, delegate(object result)
 		{
-			FailPopupHandler.FAIL_RESULT fail_RESULT = (FailPopupHandler.FAIL_RESULT)result;
-			if (fail_RESULT == FailPopupHandler.FAIL_RESULT.LIST)
+			FailPopupHandler.FAIL_RESULT failResult = (FailPopupHandler.FAIL_RESULT)result;
+			if (failResult == FailPopupHandler.FAIL_RESULT.LIST)
 			{
 				DWATTHelper.endStageEvent(false, -1);
 				if(DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY){
@@ -465,7 +465,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					Scene.ChangeTo("LevelScene", null);
 				}
 			}
-			else if (fail_RESULT == FailPopupHandler.FAIL_RESULT.RETRY)
+			else if (failResult == FailPopupHandler.FAIL_RESULT.RETRY)
 			{
 				if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 				{
@@ -532,15 +532,15 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 	public int StarCount()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this.stars.Length; i++)
 		{
 			if (this.stars[i].gameObject.active)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private void OnChangedItem(InventoryItem item, int count)
