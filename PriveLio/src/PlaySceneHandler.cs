@@ -85,9 +85,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		{
 			this.puzzleCtrl.hintCnt = -1;
 		}
-		this.puzzleCtrl.OnChangeTurnCnt = new Action<int>(this.SetTurn);
-		this.puzzleCtrl.OnClear = new Action(this.LevelClear);
-		this.puzzleCtrl.OnFail = new Action(this.LevelFail);
+		this.puzzleCtrl.OnChangeTurnCnt = this.SetTurn;
+		this.puzzleCtrl.OnClear = this.LevelClear;
+		this.puzzleCtrl.OnFail = this.LevelFail;
 		if (this.retryTween != null)
 		{
 			this.retryTween.Kill(false);
