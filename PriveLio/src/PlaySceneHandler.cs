@@ -314,8 +314,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 						{
 							this.Destroy();
 							Dictionary<string, object> dictionary = new Dictionary<string, object>();
-							Data.Level currentLevel = DataContainer<Data.Root>.Data.currentLevel;
-							dictionary.Add("level", currentLevel);
+							dictionary.Add("level", DataContainer<Data.Root>.Data.currentLevel);
 							dictionary.Add("playhintBtn", false);
 							dictionary.Add("playDropAnimation", true);
 							Scene.ChangeTo("PlayScene", dictionary);
@@ -326,8 +325,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 				{
 					this.Destroy();
 					Dictionary<string, object> dictionary = new Dictionary<string, object>();
-					Data.Level currentLevel = DataContainer<Data.Root>.Data.currentLevel;
-					dictionary.Add("level", currentLevel);
+					dictionary.Add("level", DataContainer<Data.Root>.Data.currentLevel);
 					dictionary.Add("playhintBtn", false);
 					dictionary.Add("playDropAnimation", true);
 					Scene.ChangeTo("PlayScene", dictionary);
@@ -355,8 +353,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 							{
 								this.Destroy();
 								Dictionary<string, object> dictionary = new Dictionary<string, object>();
-								Data.Level currentLevel = DataContainer<Data.Root>.Data.currentLevel;
-								dictionary.Add("level", currentLevel);
+								dictionary.Add("level", DataContainer<Data.Root>.Data.currentLevel);
 								dictionary.Add("playhintBtn", false);
 								dictionary.Add("playDropAnimation", true);
 								Scene.ChangeTo("PlayScene", dictionary);
@@ -382,8 +379,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 							{
 								this.Destroy();
 								Dictionary<string, object> dictionary = new Dictionary<string, object>();
-								Data.Level currentLevel = DataContainer<Data.Root>.Data.currentLevel;
-								dictionary.Add("level", currentLevel);
+								dictionary.Add("level", DataContainer<Data.Root>.Data.currentLevel);
 								dictionary.Add("playhintBtn", false);
 								dictionary.Add("playDropAnimation", true);
 								Scene.ChangeTo("PlayScene", dictionary);
@@ -421,8 +417,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					{
 						this.Destroy();
 						Dictionary<string, object> dictionary = new Dictionary<string, object>();
-						Data.Level currentLevel = DataContainer<Data.Root>.Data.currentLevel;
-						dictionary.Add("level", currentLevel);
+						dictionary.Add("level", DataContainer<Data.Root>.Data.currentLevel);
 						dictionary.Add("playhintBtn", false);
 						dictionary.Add("playDropAnimation", true);
 						Scene.ChangeTo("PlayScene", dictionary);
