@@ -19,9 +19,7 @@ namespace PriveLio
 
             // Strips the trailing "&"; the dictionary needs at least one entry, or the length
             // passed becomes -1.
-            string encryptParam = WWW.EscapeURL(Encryptor.Encrypt(param.Substring(0,param.Length-1)));
-
-            return encryptParam;
+            return WWW.EscapeURL(Encryptor.Encrypt(param.Substring(0,param.Length-1)));
         }
     }
 }

@@ -11,9 +11,7 @@ namespace SeltaVex {
 
 		public static FIRMImpl Create()
 		{
-			FIRMImpl impl = null;
-			impl = new FIRMRuntimeImpl ();
-			return impl;
+			return new FIRMRuntimeImpl ();
 		}
 
 		public virtual void Subscribe (string topic)

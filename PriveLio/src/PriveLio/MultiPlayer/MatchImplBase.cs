@@ -313,8 +313,7 @@ namespace PriveLio.MultiPlayer
                 bf.Binder = new PacketBinder();
                 memStream.Write( arrBytes, offset, arrBytes.Length - offset);
                 memStream.Seek(0, System.IO.SeekOrigin.Begin);
-                object obj = (object)bf.Deserialize(memStream);
-                return obj;
+                return bf.Deserialize(memStream);
             }
         }
 
