@@ -101,7 +101,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			this.stars[i].gameObject.SetActive(true);
 			this.stars[i].DOFade(1f, 0f);
 		}
-		this.hintPrice.text = string.Format("{0}", CommonData.HINT_PRICE);
+		this.hintPrice.text = string.Format("{0}", 20);
 				if (DataContainer<Data.Root>.Data.currentGameMode == Data.GameMode.DAILY)
 		{
 			DWATTHelper.startStageEvent("D" + Common.GetDailyMonth(DataContainer<Data.Root>.Data.currentPackage.index).Month + "_" + DataContainer<Data.Root>.Data.currentLevel.num);
@@ -228,11 +228,11 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		if (this.puzzleCtrl.state == GameState.IDLE)
 		{
 			BMSoundHelper.Play("4_btn click", false, 1f);
-			if (Wallet.GetItemCount("gamecoin") >= CommonData.HINT_PRICE)
+			if (Wallet.GetItemCount("gamecoin") >= 20)
 			{
-				Wallet.Use("gamecoin", CommonData.HINT_PRICE, null);
+				Wallet.Use("gamecoin", 20, null);
 				Wallet.Save();
-				DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += CommonData.HINT_PRICE;
+				DataContainer<Data.Root>.Data.userdata.record.usedCoinCount += 20;
 				DataContainer<Data.Root>.Data.userdata.SaveContext();
 				if (PlaySceneHandler.onUseCoin != null)
 				{
