@@ -1,0 +1,70 @@
+using UnityEngine;
+using PriveLio.Quest;
+
+public class ClearJuniper60Stars : Quest
+{
+	private const int packageNum = 9;
+	
+	public ClearJuniper60Stars()
+	{
+	}
+	
+	public override int GroupIndex{
+		get{ return 1;}
+	}
+	
+	public override int Index{
+		get{ return packageNum;}
+	}
+	
+	public override string Title{
+		get{ return "Perfect Juniper";}
+	}
+	
+	public override string Description{
+		get{ return "Clear 'Juniper' with 60 stars";}
+	}
+	
+	public override string RewardItemName{
+		get{ return "gamecoin" ;}
+	}
+	
+	public override int RewardCount{
+		get{ return 7;}
+	}
+	
+	public override string ID {
+		get {
+			return "ClearJuniper60Stars";
+		}
+	}
+	protected override bool IsAchieved {
+		get {
+			return DataContainer<Data.Root>.Data.userdata.record.ClearJuniper60Stars;
+		}
+	}
+	
+	public override void BeginTracking (){
+		LevelClearPopupHandler.OnClearedLevel += OnClearedLevel;
+	}
+	
+	public override void EndTracking (){
+		LevelClearPopupHandler.OnClearedLevel -= OnClearedLevel;
+	}
+	
+	private void OnAchieved() {
+		State = STATE.ACHIEVED;
+	}
+	
+	private void OnClearedLevel(int _packageNum, int _levelIndex)
+	{
+		if (DataContainer<Data.Root>.Data.packages[packageNum].TotalStarCount <= DataContainer<Data.Root>.Data.packages[packageNum].EarnedStarCount)
+		{
+			State = STATE.ACHIEVED;
+			
+			State = STATE.REWARDED;
+			DataContainer<Data.Root>.Data.userdata.record.ClearJuniper60Stars = true;
+			DataContainer<Data.Root>.Data.userdata.SaveContext();
+		}
+	}
+}
